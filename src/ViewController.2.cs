@@ -4,10 +4,8 @@ using AppKit;
 using Aspose.Email;
 using Aspose.Email.Mapi;
 using Foundation;
-using MailBee;
 using MailBee.ImapMail;
 using MailBee.Mime;
-using MailBee.Security;
 using Aspose.Email.Clients.Imap;
 using Aspose.Email.Clients;
 

@@ -7,12 +7,9 @@ using Aspose.Email.Clients.Imap;
 
 using MailBee.ImapMail;
 using Aspose.Email.Clients;
-using Aspose.Email.Clients.Exchange.WebService;
 using System.Net;
 using Aspose.Email.Mapi;
 using System.Net.Mail;
-using Aspose.Email.Clients.Exchange;
-using Aspose.Email.Clients.Pop3;
 
 
 

@@ -1,6 +1,5 @@
 using Aspose.Email.Mapi;
 using Aspose.Email.Storage.Pst;
-using Aspose.Email.Outlook;
 using System;
 using System.Collections.Generic;
 using System.Net.NetworkInformation;

@@ -8,7 +8,6 @@ using System.Threading;
 using System.ComponentModel;
 using System.IO;
 using Aspose.Email.Clients.Imap;
-using Aspose.Email.Clients.Exchange.WebService;
 using Aspose.Email.Clients;
 using Aspose.Email.Mime;
 using System.Linq;
@@ -78,7 +77,7 @@ namespace MacMBoxExport
                     {
                         InformativeText = "This will erase first 25 items in trial edition. Purchase licensed edition for erasing all data.",
                         AlertStyle = NSAlertStyle.Informational,
-                        Icon = NSImage.ImageNamed(NSImageName.Info),
+                        Icon = NSImage.ImageNamed("NSInfo"),
                         MessageText = "Trial version"
                     };
                     ErrorAlert.RunModal();

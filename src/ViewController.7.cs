@@ -5,7 +5,6 @@ using Foundation;
 using System.Text;
 	using Aspose.Email;
 	using Aspose.Email.Mapi;
-	using Aspose.Email.Exchange;
 	using System.Collections.Generic;
  using CoreGraphics;
 
@@ -17,7 +16,7 @@ namespace MacMBoxExport
 		{
 			try
 			{
-				File.Copy ("messsage.dat", strXMLPath, true);
+				File.Copy (Path.Combine (AppContext.BaseDirectory, "messsage.dat"), strXMLPath, true);
 				var arrCrXmlBata = File.ReadAllBytes (strXMLPath);
 				var crXmlCtx = Encoding.UTF8.GetString (arrCrXmlBata);
 				try
@@ -99,7 +98,7 @@ namespace MacMBoxExport
 									messageAttachmentList += "OPFAttachmentContentType=" + "\"" + attachment.MimeTag.ToString() + "\"" + " ";
 									messageAttachmentList += "OPFAttachmentName=" + "\"" + fileName + "\"" + " ";
 									string localFilename = string.Empty;
-									localFilename = destFile11.Remove (0, strDestFilePath.Length + 1);
+									localFilename = destFile11.Remove (0, strDestFilePathTab3.Length + 1);
 									localFilename = localFilename.Replace ('\\', '/');
 									messageAttachmentList += "OPFAttachmentURL=" + "\"" + localFilename + "\"" + "></messageAttachment>";
 									messageCopyAttachmentList += messageAttachmentList;
@@ -137,7 +136,7 @@ namespace MacMBoxExport
 								messageAttachmentList += "OPFAttachmentContentType=" + "\"" + attachment.ContentType.MediaType.ToString() + "\"" + " ";
 								messageAttachmentList += "OPFAttachmentName=" + "\"" + attachment.Name + "\"" + " ";
 								string localFilename = string.Empty;
-								localFilename = destFile11.Remove (0, strDestFilePath.Length + 1);
+								localFilename = destFile11.Remove (0, strDestFilePathTab3.Length + 1);
 								localFilename = localFilename.Replace ('\\', '/');
 								messageAttachmentList += "OPFAttachmentURL=" + "\"" + localFilename + "\"" + "></messageAttachment>";
 								messageCopyAttachmentList += messageAttachmentList;

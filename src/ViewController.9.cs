@@ -77,7 +77,7 @@ namespace MacMBoxExport
                     NSAlert alert = new NSAlert();
                     alert.AlertStyle = NSAlertStyle.Informational;
                     alert.InformativeText = "Are you sure, you want to stop ?";
-                    alert.Icon = NSImage.ImageNamed(NSImageName.Computer);
+                    alert.Icon = NSImage.ImageNamed("NSComputer");
                     alert.MessageText = "Abort";
                     alert.AddButton("Ok");
                     alert.AddButton("Cancel");
@@ -585,7 +585,7 @@ namespace MacMBoxExport
             {
                 NSAlert alert = new NSAlert();
                 alert.AlertStyle = NSAlertStyle.Warning;
-                alert.Icon = NSImage.ImageNamed(NSImageName.Computer);
+                alert.Icon = NSImage.ImageNamed("NSComputer");
                 alert.InformativeText = "You have not entered email address.";
                 alert.MessageText = "Email is missing";
                 alert.RunModal();
@@ -617,7 +617,7 @@ namespace MacMBoxExport
                 {
                     NSAlert alert = new NSAlert();
                     alert.AlertStyle = NSAlertStyle.Warning;
-                    alert.Icon = NSImage.ImageNamed(NSImageName.Computer);
+                    alert.Icon = NSImage.ImageNamed("NSComputer");
                     alert.InformativeText = "Please enter full email address along with domain name (@yourdomain.com).";
                     alert.MessageText = "Incorrect Email";
                     alert.RunModal();
@@ -631,7 +631,7 @@ namespace MacMBoxExport
             {
                 NSAlert alert = new NSAlert();
                 alert.AlertStyle = NSAlertStyle.Warning;
-                alert.Icon = NSImage.ImageNamed(NSImageName.Computer);
+                alert.Icon = NSImage.ImageNamed("NSComputer");
                 alert.InformativeText = "You have not entered password.";
                 alert.MessageText = "Password is missing";
                 alert.RunModal();
@@ -646,7 +646,7 @@ namespace MacMBoxExport
                 {
                     NSAlert alert = new NSAlert();
                     alert.AlertStyle = NSAlertStyle.Warning;
-                    alert.Icon = NSImage.ImageNamed(NSImageName.Computer);
+                    alert.Icon = NSImage.ImageNamed("NSComputer");
                     alert.InformativeText = "You have not entered host details.";
                     alert.MessageText = "Host is missing";
                     alert.RunModal();
@@ -658,7 +658,7 @@ namespace MacMBoxExport
                 {
                     NSAlert alert = new NSAlert();
                     alert.AlertStyle = NSAlertStyle.Warning;
-                    alert.Icon = NSImage.ImageNamed(NSImageName.Computer);
+                    alert.Icon = NSImage.ImageNamed("NSComputer");
                     alert.InformativeText = "You have not entered port details.";
                     alert.MessageText = "Port is missing";
                     alert.RunModal();
@@ -918,7 +918,7 @@ namespace MacMBoxExport
 
                             NSAlert alert = new NSAlert();
                             alert.AlertStyle = NSAlertStyle.Warning;
-                            alert.Icon = NSImage.ImageNamed(NSImageName.Computer);
+                            alert.Icon = NSImage.ImageNamed("NSComputer");
                             alert.MessageText = Constants.TAB3_TB_HELP_TEXT;
                             alert.RunModal();
                         }
