@@ -1,3 +1,5 @@
+using System;
+
 namespace MacMBoxExport
 {
     /// <summary>
@@ -13,6 +15,9 @@ namespace MacMBoxExport
         public const string CONFIGFILE = PRODUCTNAMEDIR + ".cfg";
         public const string SECURITY_KEY = PRODUCTNAMEDIR + " config";
         public const string ENC_DEC_KEY = SECURITY_KEY;
+
+        /// <summary>The page that CheckForInternetConnection opens; MACMBOX_INTERNET_CHECK_URL overrides it.</summary>
+        public static readonly string INTERNET_CHECK_URL = Environment.GetEnvironmentVariable("MACMBOX_INTERNET_CHECK_URL") ?? "http://www.google.com";
 
         public const string IMAP_PORT = "993";
         public const string IMAP_PORT_PROTON = "1143";

@@ -53,7 +53,7 @@ namespace MacMBoxExport
                             // A constructor that throws leaves imapClient unassigned. This
                             // therefore disposes the instance the field already held, before the
                             // field is replaced.
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             // The fallbacks are fixed regional hosts tried in this order. Port and
                             // credentials stay as entered.
                             imapClient = new ImapClient("imap.mail.us-west-2.awsapps.com", nPort, Tab1SourceEmail, Tab1SourcePass);
@@ -67,7 +67,7 @@ namespace MacMBoxExport
                             try
                             {
 
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 imapClient = new ImapClient("imap.mail.us-west-1.awsapps.com", nPort, Tab1SourceEmail, Tab1SourcePass);
                                 imapClient.Timeout = 10000;
                             }
@@ -77,7 +77,7 @@ namespace MacMBoxExport
                                 Log.WriteErrorLog(" " + mexx1 + " in VC.T1NT_L01003");
 
 
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 // The alert is chosen from mex, the text of the first attempt's
                                 // exception, not from the later fallback failures. Because $"{ex}"
                                 // is the full ToString output, the match also sees the exception
@@ -144,7 +144,7 @@ namespace MacMBoxExport
                         try
                         {
 
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             // The fallbacks are fixed regional hosts, Europe first, then Asia,
                             // with the entered port and credentials.
                             imapClient = new ImapClient("imap.europe.secureserver.net", nPort, Tab1SourceEmail, Tab1SourcePass);
@@ -158,7 +158,7 @@ namespace MacMBoxExport
                             try
                             {
 
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 imapClient = new ImapClient("imap.asia.secureserver.net", nPort, Tab1SourceEmail, Tab1SourcePass);
                                 imapClient.Timeout = 10000;
                             }
@@ -168,7 +168,7 @@ namespace MacMBoxExport
                                 Log.WriteErrorLog(" " + mexx1 + " in VC.T1NT_L01006");
 
 
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 // As in the Amazon Workmail branch, the alert follows the first
                                 // attempt's exception text, not the fallbacks'.
                                 if (mex.IndexOf("Invalid Credentials", StringComparison.CurrentCultureIgnoreCase) != -1)
@@ -225,7 +225,7 @@ namespace MacMBoxExport
 
                         try
                         {
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             var hostName = Tab1SourceHost;
                             // Replace removes every "mail." in the name, not only a leading one.
                             // For "mail.example.com" the retry host is "example.com".
@@ -241,7 +241,7 @@ namespace MacMBoxExport
                             try
                             {
 
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
 
                                 var hostName = Tab1SourceHost;
                                 var sIndex = Tab1SourceEmail.IndexOf("@");
@@ -256,7 +256,7 @@ namespace MacMBoxExport
                                 Log.WriteErrorLog(" " + mexx + " in VC.T1NT_L01009");
 
 
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
 
                                 // The alert follows the first attempt's exception text (mex), not
                                 // meex or mexx.
@@ -314,7 +314,7 @@ namespace MacMBoxExport
                         try
                         {
 
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             // The fallbacks are fixed regional hosts, ap first, then ce, with the
                             // entered port and credentials.
                             imapClient = new ImapClient("imap.notes.ap.collabserv.com", nPort, Tab1SourceEmail, Tab1SourcePass);
@@ -328,7 +328,7 @@ namespace MacMBoxExport
                             try
                             {
 
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 imapClient = new ImapClient("imap.notes.ce.collabserv.com", nPort, Tab1SourceEmail, Tab1SourcePass);
                                 imapClient.Timeout = 10000;
                             }
@@ -338,7 +338,7 @@ namespace MacMBoxExport
                                 Log.WriteErrorLog(" " + mexx1 + " in VC.T1NT_L010012");
 
 
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 // The alert follows the first attempt's exception text, not the
                                 // regional fallbacks'.
                                 if (mex.IndexOf("Invalid Credentials", StringComparison.CurrentCultureIgnoreCase) != -1)
@@ -396,7 +396,7 @@ namespace MacMBoxExport
 
                         try
                         {
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             var hostName = Tab1SourceHost;
                             // Replace removes every "mail." in the name; "mail.example.com"
                             // becomes "example.com".
@@ -412,7 +412,7 @@ namespace MacMBoxExport
                             try
                             {
 
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
 
                                 var hostName = Tab1SourceHost;
                                 // The host becomes the text after the first '@' of the address.
@@ -429,7 +429,7 @@ namespace MacMBoxExport
                                 Log.WriteErrorLog(" " + mexx + " in VC.T1NT_L010015");
 
 
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
 
                                 // The alert follows the first attempt's exception text (mex), not
                                 // meex or mexx.

@@ -75,7 +75,7 @@ namespace MacMBoxExport
                             // Releases the previous client before the variable is overwritten. If
                             // the constructor above threw, the variable still holds the object it
                             // had before that call.
-                            imapClientObj.Dispose();
+                            imapClientObj?.Dispose();
                             // Attempt 2 uses a fixed backup host for this provider with the same
                             // port and credentials.
                             imapClientObj = new ImapClient("imap.mail.us-west-2.awsapps.com", portNumber, Tab1SourceEmail, Tab1SourcePass);
@@ -88,7 +88,7 @@ namespace MacMBoxExport
 
                             try
                             {
-                                imapClientObj.Dispose();
+                                imapClientObj?.Dispose();
                                 // Attempt 3 is the last backup host; if it fails the branch gives
                                 // up.
                                 imapClientObj = new ImapClient("imap.mail.us-west-1.awsapps.com", portNumber, Tab1SourceEmail, Tab1SourcePass);
@@ -98,7 +98,7 @@ namespace MacMBoxExport
                             {
                                 string failureError3 = string.Format("{0} exception caught", ex4);
                                 Log.WriteErrorLog(" " + failureError3 + " in VC.T1NT_L01003");
-                                imapClientObj.Dispose();
+                                imapClientObj?.Dispose();
 
                                 // The alert is chosen from the first attempt's error, not the
                                 // backups', so the user is told why their own host failed. Later
@@ -168,7 +168,7 @@ namespace MacMBoxExport
 
                         try
                         {
-                            imapClientObj.Dispose();
+                            imapClientObj?.Dispose();
                             imapClientObj = new ImapClient("imap.europe.secureserver.net", portNumber, Tab1SourceEmail, Tab1SourcePass);
                             imapClientObj.Timeout = 10000;
                         }
@@ -179,7 +179,7 @@ namespace MacMBoxExport
 
                             try
                             {
-                                imapClientObj.Dispose();
+                                imapClientObj?.Dispose();
                                 imapClientObj = new ImapClient("imap.asia.secureserver.net", portNumber, Tab1SourceEmail, Tab1SourcePass);
                                 imapClientObj.Timeout = 10000;
                             }
@@ -187,7 +187,7 @@ namespace MacMBoxExport
                             {
                                 string failureError3 = string.Format("{0} exception caught", ex4);
                                 Log.WriteErrorLog(" " + failureError3 + " in VC.T1NT_L01006");
-                                imapClientObj.Dispose();
+                                imapClientObj?.Dispose();
 
                                 if (failureError1.IndexOf("Invalid Credentials", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
@@ -247,7 +247,7 @@ namespace MacMBoxExport
                         Log.WriteErrorLog(" " + failureError1 + " in VC.T1NT_L01007");
                         try
                         {
-                            imapClientObj.Dispose();
+                            imapClientObj?.Dispose();
                             String Tab1Host_New = Tab1SourceHost;
                             // Replace removes every occurrence of "mail." anywhere in the name,
                             // not only a leading one. For example, "mail.example.com" becomes
@@ -262,7 +262,7 @@ namespace MacMBoxExport
                             Log.WriteErrorLog(" " + failureError2 + " in VC.T1NT_L01008");
                             try
                             {
-                                imapClientObj.Dispose();
+                                imapClientObj?.Dispose();
                                 String Tab1Host_New = Tab1SourceHost;
                                 int ie = Tab1SourceEmail.IndexOf("@");
                                 if (ie != -1)
@@ -277,7 +277,7 @@ namespace MacMBoxExport
                             {
                                 string failureError3 = string.Format("{0} exception caught", ex4);
                                 Log.WriteErrorLog(" " + failureError3 + " in VC.T1NT_L01009");
-                                imapClientObj.Dispose();
+                                imapClientObj?.Dispose();
                                 if (failureError1.IndexOf("Invalid Credentials", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
                                     BeginInvokeOnMainThread(() =>
@@ -340,7 +340,7 @@ namespace MacMBoxExport
 
                         try
                         {
-                            imapClientObj.Dispose();
+                            imapClientObj?.Dispose();
                             imapClientObj = new ImapClient("imap.notes.ap.collabserv.com", portNumber, Tab1SourceEmail, Tab1SourcePass);
                             imapClientObj.Timeout = 10000;
                         }
@@ -352,7 +352,7 @@ namespace MacMBoxExport
 
                             try
                             {
-                                imapClientObj.Dispose();
+                                imapClientObj?.Dispose();
                                 imapClientObj = new ImapClient("imap.notes.ce.collabserv.com", portNumber, Tab1SourceEmail, Tab1SourcePass);
                                 imapClientObj.Timeout = 10000;
                             }
@@ -360,7 +360,7 @@ namespace MacMBoxExport
                             {
                                 string failureError3 = string.Format("{0} exception caught", ex4);
                                 Log.WriteErrorLog(" " + failureError3 + " in VC.T1NT_L010012");
-                                imapClientObj.Dispose();
+                                imapClientObj?.Dispose();
 
                                 if (failureError1.IndexOf("Invalid Credentials", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
@@ -434,7 +434,7 @@ namespace MacMBoxExport
                         Log.WriteErrorLog(" " + failureError1 + " in VC.T1NT_L010013");
                         try
                         {
-                            imapClientObj.Dispose();
+                            imapClientObj?.Dispose();
                             String Tab1Host_New = Tab1SourceHost;
                             Tab1Host_New = Tab1Host_New.Replace("mail.", "");
                             imapClientObj = new ImapClient(Tab1Host_New, portNumber, Tab1SourceEmail, Tab1SourcePass);
@@ -446,7 +446,7 @@ namespace MacMBoxExport
                             Log.WriteErrorLog(" " + failureError2 + " in VC.T1NT_L010014");
                             try
                             {
-                                imapClientObj.Dispose();
+                                imapClientObj?.Dispose();
                                 String Tab1Host_New = Tab1SourceHost;
                                 int ie = Tab1SourceEmail.IndexOf("@");
                                 if (ie != -1)
@@ -461,7 +461,7 @@ namespace MacMBoxExport
                             {
                                 string failureError3 = string.Format("{0} exception caught", ex4);
                                 Log.WriteErrorLog(" " + failureError3 + " in VC.T1NT_L010015");
-                                imapClientObj.Dispose();
+                                imapClientObj?.Dispose();
                                 if (failureError1.IndexOf("Invalid Credentials", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
                                     BeginInvokeOnMainThread(() =>
@@ -847,7 +847,7 @@ namespace MacMBoxExport
 
             try
             {
-                BeginInvokeOnMainThread(() =>
+                InvokeOnMainThread(() =>
                 {
                     ClearTab2Tree();
                 });
@@ -935,7 +935,7 @@ namespace MacMBoxExport
             {
                 using (var client = new System.Net.WebClient())
                 {
-                    using (var stream = client.OpenRead("http://www.google.com"))
+                    using (var stream = client.OpenRead(Constants.INTERNET_CHECK_URL))
                     {
                         BeginInvokeOnMainThread(() =>
                         {
@@ -973,7 +973,7 @@ namespace MacMBoxExport
             {
                 using (var client = new WebClient())
                 {
-                    using (var stream = client.OpenRead("http://www.google.com"))
+                    using (var stream = client.OpenRead(Constants.INTERNET_CHECK_URL))
                     {
                         return true;
                     }

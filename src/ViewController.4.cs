@@ -181,6 +181,7 @@ namespace MacMBoxExport
                         int atIndex = Tab1SourceEmail.IndexOf('@');
                         string sDomain = "";
                         Tab1SourceHost = "";
+                        Tab1SourcePort = Constants.IMAP_PORT;
                         if (atIndex != -1)
                         {
                             sDomain = Tab1SourceEmail.Substring(atIndex + 1);
@@ -563,7 +564,7 @@ namespace MacMBoxExport
                         Tab1SourcePort = Constants.IMAP_PORT;
                     }
                     break;
-                case "WindStream":   //WindStream
+                case "Windstream":   //Windstream
                     {
                         if (Tab1SourceEmail.LastIndexOf("@") == -1)
                             Tab1SourceEmail = Tab1SourceEmail + Constants.WINDSTREAM_ID;
@@ -1059,7 +1060,7 @@ namespace MacMBoxExport
                     path2 = path2 + "/TalsaTix" + "/" + Constants.PRODUCTNAMEDIR + "/" + "SavingLog.txt";
                     try
                     {
-                        Process.Start(path2);
+                        Process.Start(new ProcessStartInfo(path2) { UseShellExecute = true });
                     }
                     catch (Exception e)
                     {

@@ -91,7 +91,7 @@ namespace MacMBoxExport
                     LogDir += ("/TalsaTix" + "/" + Constants.PRODUCTNAMEDIR + "/" + "SavingLog.txt");
                     try
                     {
-                        System.Diagnostics.Process.Start(LogDir);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(LogDir) { UseShellExecute = true });
                     }
                     catch(Exception ex)
                     {
@@ -463,13 +463,13 @@ namespace MacMBoxExport
                 {
                     case "G Suite":
                     case "Gmail":
-                        System.Diagnostics.Process.Start(Constants.GMAIL_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.GMAIL_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "Yahoo Mail":
-                        System.Diagnostics.Process.Start(Constants.YAHOO_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.YAHOO_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "Yahoo Small Business Mail":
-                        System.Diagnostics.Process.Start(Constants.YAHOO_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.YAHOO_HELP_LINK) { UseShellExecute = true });
                         break;
                 }
             }
@@ -504,13 +504,13 @@ namespace MacMBoxExport
                 {
                     case "G Suite":
                     case "Gmail":
-                        System.Diagnostics.Process.Start(Constants.GMAIL_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.GMAIL_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "Yahoo Mail":
-                        System.Diagnostics.Process.Start(Constants.YAHOO_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.YAHOO_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "Yahoo Small Business Mail":
-                        System.Diagnostics.Process.Start(Constants.YAHOO_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.YAHOO_HELP_LINK) { UseShellExecute = true });
                         break;
                 }
             }

@@ -95,7 +95,7 @@ namespace MacMBoxExport
                     // The log path is fixed: a folder under the user's Desktop plus
                     // Constants.PRODUCTNAMEDIR. Any exception from Process.Start is only logged
                     // below.
-                    System.Diagnostics.Process.Start(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/" + Constants.PRODUCTNAMEDIR + "/SavingLog.txt");
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/" + Constants.PRODUCTNAMEDIR + "/SavingLog.txt") { UseShellExecute = true });
                 }
             }
             catch (Exception e)
@@ -716,29 +716,29 @@ namespace MacMBoxExport
                 switch(selectedSource)
                 {
                     case "GMX":
-                        System.Diagnostics.Process.Start(Constants.GMX_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.GMX_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "AOL":
-                        System.Diagnostics.Process.Start(Constants.AOL_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.AOL_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "G Suite":
                     case "Gmail":
-                        System.Diagnostics.Process.Start(Constants.GMAIL_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.GMAIL_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "Proton Mail":
-                        System.Diagnostics.Process.Start(Constants.PROTON_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.PROTON_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "Yahoo Mail":
-                        System.Diagnostics.Process.Start(Constants.YAHOO_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.YAHOO_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "Yahoo Small Business Mail":
-                        System.Diagnostics.Process.Start(Constants.YAHOO_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.YAHOO_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "Yandex":
-                        System.Diagnostics.Process.Start(Constants.YANDEX_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.YANDEX_HELP_LINK) { UseShellExecute = true });
                         break;
                     default:
-                        System.Diagnostics.Process.Start(Constants.IMAPHELPURL);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.IMAPHELPURL) { UseShellExecute = true });
                         break;
 
                 }
@@ -763,22 +763,22 @@ namespace MacMBoxExport
                 switch (selectedSource)
                 {
                     case "AOL":
-                        System.Diagnostics.Process.Start(Constants.AOL_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.AOL_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "Proton Mail":
-                        System.Diagnostics.Process.Start(Constants.PROTON_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.PROTON_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "Yahoo Mail":
-                        System.Diagnostics.Process.Start(Constants.YAHOO_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.YAHOO_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "Yahoo Small Business Mail":
-                        System.Diagnostics.Process.Start(Constants.YAHOO_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.YAHOO_HELP_LINK) { UseShellExecute = true });
                         break;
                     case "Yandex":
-                        System.Diagnostics.Process.Start(Constants.YANDEX_HELP_LINK);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.YANDEX_HELP_LINK) { UseShellExecute = true });
                         break;
                     default:
-                        System.Diagnostics.Process.Start(Constants.IMAPHELPURL);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.IMAPHELPURL) { UseShellExecute = true });
                         break;
 
                 }
@@ -795,7 +795,7 @@ namespace MacMBoxExport
         {
             try
             {
-                System.Diagnostics.Process.Start(Constants.IMAPHELPURL);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.IMAPHELPURL) { UseShellExecute = true });
             }
             catch (Exception e)
             {
@@ -957,7 +957,7 @@ namespace MacMBoxExport
         {
             try
             {
-                System.Diagnostics.Process.Start(Constants.IMAPHELPURL);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.IMAPHELPURL) { UseShellExecute = true });
             }
             catch (Exception e)
             {
