@@ -102,7 +102,7 @@ message alice "" "Bob Smith <bob@example.com>" "Quarterly report" "Mon, 03 Feb 2
 message alice "" "Carol <carol@example.org>" "Lunch on Friday" "Fri, 14 Mar 2025 12:00:00 +0000" "Shall we meet at noon?"
 message alice "" "Bob Smith <bob@example.com>" "Holiday photos" "Sun, 20 Jul 2024 12:00:00 +0000" "Photos from the trip."
 message alice Work "Dave <dave@example.net>" "Project kickoff" "Fri, 10 Jan 2025 12:00:00 +0000" "Kickoff on Monday."
-message alice Work "Bob Smith <bob@example.com>" "Budget review" "Mon, 05 May 2025 12:00:00 +0000" "Please review the budget."
+message alice Work "Bob Smith <bob@example.com>" "Budget & review" "Mon, 05 May 2025 12:00:00 +0000" "Please review the budget."
 message alice Work.Projects "Eve <eve@example.com>" "Design document" "Mon, 02 Jun 2025 12:00:00 +0000" "The design is attached." "design.txt"
 message alice Work.Projects "Dave <dave@example.net>" "Status update" "Fri, 15 Aug 2025 12:00:00 +0000" "All on track."
 message alice Archive "Frank <frank@example.com>" "Old newsletter" "Fri, 01 Dec 2023 12:00:00 +0000" "News from last year."

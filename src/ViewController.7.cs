@@ -87,7 +87,7 @@ namespace MacMBoxExport
 									}
 									messageAttachmentList += "OPFAttachmentContentExtension=" + "\"" + extension + "\"" + " ";
 
-									var intSize = "E4";
+									var intSize = "D";
 									var strSize = fileSize.ToString (intSize);
 									messageAttachmentList += "OPFAttachmentContentFileSize=" + "\"" + strSize + "\"" + " ";
 
@@ -129,7 +129,7 @@ namespace MacMBoxExport
 								}
 								messageAttachmentList += "OPFAttachmentContentExtension=" + "\"" + extension + "\"" + " ";
 
-								var intSize = "E4";
+								var intSize = "D";
 								var strSize = fileSize.ToString (intSize);
 								messageAttachmentList += "OPFAttachmentContentFileSize=" + "\"" + strSize + "\"" + " ";
 
@@ -295,7 +295,7 @@ namespace MacMBoxExport
 					mailSubjPosTo += mailSubjCloseBas.Length;
 					crXmlCtx = crXmlCtx.Remove(mailSubjPosFrom, (mailSubjPosTo - mailSubjPosFrom));
 					var mailSubject = string.Empty;
-					mailSubject = mailSubjOpenBas + " xml:space=\"preserve\">" + mapiMessage.Subject + mailSubjCloseBas;
+					mailSubject = mailSubjOpenBas + " xml:space=\"preserve\">" + System.Security.SecurityElement.Escape(mapiMessage.Subject) + mailSubjCloseBas;
 					crXmlCtx = crXmlCtx.Insert(mailSubjPosFrom, mailSubject);
 				}
 				catch(Exception ex)

@@ -36,16 +36,18 @@ namespace MacMBoxExport.Tests
             Environment.SetEnvironmentVariable("HOME", Home);
             Console.SetIn(new LineReader(input));
             Console.SetOut(TextWriter.Synchronized(output));
+            var previous = NSApplication.SharedApplication;
             thread = new Thread(() => typeof(AppDelegate).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] }));
             thread.Start();
-            Until(() => NSApplication.SharedApplication?.MainWindow?.ContentViewController is ViewController);
+            Until(() => NSApplication.SharedApplication != previous && NSApplication.SharedApplication.MainWindow?.ContentViewController is ViewController);
+            Controller = (ViewController)NSApplication.SharedApplication.MainWindow.ContentViewController;
         }
 
         public string Home { get; }
 
         public string Output => output.ToString();
 
-        public ViewController Controller => (ViewController)NSApplication.SharedApplication.MainWindow.ContentViewController;
+        public ViewController Controller { get; }
 
         public void Type(params string[] lines)
         {
