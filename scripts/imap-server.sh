@@ -112,9 +112,10 @@ done
 mkdir -p "$DIR/mail/bob/cur" "$DIR/mail/bob/new" "$DIR/mail/bob/tmp"
 chown -R "$MAIL_USER:$MAIL_GROUP" "$DIR/mail"
 
-dovecot -c "$DIR/dovecot.conf"
+# The daemons get no terminal or pipe of ours, so whoever reads this script's output sees its end.
+dovecot -c "$DIR/dovecot.conf" < /dev/null > "$DIR/start.log" 2>&1 || { cat "$DIR/start.log"; exit 1; }
 echo ok > "$DIR/www/index.html"
-nohup python3 -m http.server "$HTTP_PORT" --bind 127.0.0.1 --directory "$DIR/www" > "$DIR/http.log" 2>&1 &
+nohup python3 -m http.server "$HTTP_PORT" --bind 127.0.0.1 --directory "$DIR/www" < /dev/null > "$DIR/http.log" 2>&1 &
 echo $! > "$DIR/http.pid"
 
 for _ in $(seq 1 50); do
