@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Sockets;
 using MailKit;
 using MailKit.Search;
 using MailKit.Security;
@@ -39,19 +40,23 @@ namespace Aspose.Email.Clients.Imap
         /// <summary>
         /// Connects (TLS from the start on 993, STARTTLS where offered elsewhere) and signs in with
         /// the LOGIN command at once, so a bad host or password throws here. A rejected sign-in
-        /// throws with the server's answer.
+        /// throws with the server's answer; a server that does not answer, a TimeoutException.
         /// </summary>
         public ImapClient(string host, int port, string username, string password)
         {
-            client.Connect(host, port, SecureSocketOptions.Auto);
-            client.AuthenticationMechanisms.Clear();
             try
             {
+                client.Connect(host, port, SecureSocketOptions.Auto);
+                client.AuthenticationMechanisms.Clear();
                 client.Authenticate(username, password);
             }
             catch (AuthenticationException e)
             {
                 throw new AuthenticationException("NO LOGIN failed. " + e.Message, e);
+            }
+            catch (Exception e) when ((e as SocketException ?? e.InnerException as SocketException)?.SocketErrorCode == SocketError.TimedOut)
+            {
+                throw new TimeoutException(e.Message, e);
             }
             CurrentConnection = host + ":" + port;
         }
