@@ -103,7 +103,8 @@ namespace MacMBoxExport
         {
             try
             {
-                bool trial = strProductType != "2" && strProductType != "3";
+                // The trial edition (any product type but 2 and 3) processes the first 25 items only.
+                bool trialLimitReached() => strProductType != "2" && strProductType != "3" && iTotConvertedEmailsCount + iTotFailedEmailsCount >= 25;
                 int totalMessages = TotEMailsPerFolderCountList.Sum();
                 PersonalStorage pst = null;
                 string olmFile = null;
@@ -118,10 +119,8 @@ namespace MacMBoxExport
                     strDestFilePathTab3 = olmFile.Remove(olmFile.Length - 4);
                 }
 
-                for (int i = 0; i < inputListFin.Count && !StopFlag; i++)
+                for (int i = 0; i < inputListFin.Count && !StopFlag && !trialLimitReached(); i++)
                 {
-                    if (trial && iTotConvertedEmailsCount + iTotFailedEmailsCount >= 25)
-                        break;
                     ConvertedEMailsPerFolderCountList.Add(0);
                     FailedEMailsPerFolderCountList.Add(0);
                     ExportedStatusList.Add("Saving");
@@ -171,7 +170,7 @@ namespace MacMBoxExport
                         SkipFile = false;
                         foreach (MailMessage message in FolderMessages(folder))
                         {
-                            if (StopFlag || SkipFile || (trial && iTotConvertedEmailsCount + iTotFailedEmailsCount >= 25))
+                            if (StopFlag || SkipFile || trialLimitReached())
                                 break;
                             iCurMsgFilesCount++;
                             if (CheckMessageSave(message.From.ToString(), message.To.ToString(), message.Subject ?? "", message.Date))
