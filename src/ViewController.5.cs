@@ -335,6 +335,7 @@ namespace MacMBoxExport
             {
                 //Variable Initialization for MBOX Thread
                 iFileCountForDispaly = 0;
+                iCurMsgFilesCount = 0;
                 MainThreadCompleteFlag = 0;
                 TotOtherCountList.Clear();
                 ExportedStatusList.Clear();

@@ -75,6 +75,12 @@ namespace MacMBoxExport.Tests
             Assert.Contains("alert: Trial version", output);
             Assert.Contains("bulk/INBOX | 30 | 25 | 0 | Completed", output);
             Assert.Equal(25, Directory.GetFiles(app.Home + "/backup/INBOX").Length);
+
+            // A second run in the same session counts from 0 again.
+            app.Type("choose " + Directory.CreateDirectory(app.Home + "/again").FullName, "click BrowseButtonClick", "click StartBackupClick");
+            App.Until(() => Regex.Matches(app.Output, "alert: Conversion").Count == 2);
+            app.Type("show Tab4FileCount");
+            Assert.Contains("Tab4FileCount: \"25\"", app.WaitFor("Tab4FileCount:"));
         }
 
         [Fact]
