@@ -227,9 +227,9 @@ namespace MacMBoxExport
                         {
                             imapClient?.Dispose();
                             var hostName = Tab1SourceHost;
-                            // Replace removes every "mail." in the name, not only a leading one.
-                            // For "mail.example.com" the retry host is "example.com".
-                            hostName = hostName.Replace("mail.", "");
+                            // Only a leading "mail." is removed: for "mail.example.com" the retry
+                            // host is "example.com".
+                            hostName = hostName.StartsWith("mail.") ? hostName.Substring(5) : hostName;
                             imapClient = new ImapClient(hostName, nPort, Tab1SourceEmail, Tab1SourcePass);
                             imapClient.Timeout = 15000;
                         }
@@ -398,9 +398,9 @@ namespace MacMBoxExport
                         {
                             imapClient?.Dispose();
                             var hostName = Tab1SourceHost;
-                            // Replace removes every "mail." in the name; "mail.example.com"
-                            // becomes "example.com".
-                            hostName = hostName.Replace("mail.", "");
+                            // Only a leading "mail." is removed; "mail.example.com" becomes
+                            // "example.com".
+                            hostName = hostName.StartsWith("mail.") ? hostName.Substring(5) : hostName;
                             imapClient = new ImapClient(hostName, nPort, Tab1SourceEmail, Tab1SourcePass);
                             imapClient.Timeout = 15000;
                         }

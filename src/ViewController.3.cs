@@ -249,10 +249,9 @@ namespace MacMBoxExport
                         {
                             imapClientObj?.Dispose();
                             String Tab1Host_New = Tab1SourceHost;
-                            // Replace removes every occurrence of "mail." anywhere in the name,
-                            // not only a leading one. For example, "mail.example.com" becomes
-                            // "example.com".
-                            Tab1Host_New = Tab1Host_New.Replace("mail.", "");
+                            // Only a leading "mail." is removed. For example, "mail.example.com"
+                            // becomes "example.com".
+                            Tab1Host_New = Tab1Host_New.StartsWith("mail.") ? Tab1Host_New.Substring(5) : Tab1Host_New;
                             imapClientObj = new ImapClient(Tab1Host_New, portNumber, Tab1SourceEmail, Tab1SourcePass);
                             imapClientObj.Timeout = 15000;
                         }
@@ -436,7 +435,7 @@ namespace MacMBoxExport
                         {
                             imapClientObj?.Dispose();
                             String Tab1Host_New = Tab1SourceHost;
-                            Tab1Host_New = Tab1Host_New.Replace("mail.", "");
+                            Tab1Host_New = Tab1Host_New.StartsWith("mail.") ? Tab1Host_New.Substring(5) : Tab1Host_New;
                             imapClientObj = new ImapClient(Tab1Host_New, portNumber, Tab1SourceEmail, Tab1SourcePass);
                             imapClientObj.Timeout = 15000;
                         }

@@ -76,8 +76,9 @@ namespace MacMBoxExport
                         // moves on to the next host instead of ending the method.
                         tryNextOne = true;
                     }
-                    // Each fallback reuses the Imap object from the attempt before it,
-                    // disconnected if its Login failed, instead of creating a new one.
+                    // Each fallback reuses the Imap object from the attempt before it, disconnected
+                    // first if it is still connected (as after a Login that threw), instead of
+                    // creating a new one.
                     if (tryNextOne)
                     {
                         try
@@ -85,6 +86,8 @@ namespace MacMBoxExport
                             // Cleared first so that only a failure in this attempt lets the next
                             // attempt run.
                             tryNextOne = false;
+                            if (objMailBee.IsConnected)
+                                objMailBee.Disconnect();
                             // The fallback hosts use the same port as the entered host.
                             if (objMailBee.Connect("imap.mail.us-west-2.awsapps.com", sourcePort))
                             {
@@ -118,6 +121,8 @@ namespace MacMBoxExport
                         try
                         {
                             tryNextOne = false;
+                            if (objMailBee.IsConnected)
+                                objMailBee.Disconnect();
                             if (objMailBee.Connect("imap.mail.us-west-1.awsapps.com", sourcePort))
                             {
                                 if (objMailBee.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -181,6 +186,8 @@ namespace MacMBoxExport
                             tryNextOne = false;
                             // GoDaddy fallbacks are tried in this order: the entered host, then
                             // the europe host, then the asia host.
+                            if (objMailBee.IsConnected)
+                                objMailBee.Disconnect();
                             if (objMailBee.Connect("imap.europe.secureserver.net", sourcePort))
                             {
                                 if (objMailBee.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -211,6 +218,8 @@ namespace MacMBoxExport
                         try
                         {
                             tryNextOne = false;
+                            if (objMailBee.IsConnected)
+                                objMailBee.Disconnect();
                             if (objMailBee.Connect("imap.asia.secureserver.net", sourcePort))
                             {
                                 if (objMailBee.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -275,11 +284,13 @@ namespace MacMBoxExport
                             tryNextOne = false;
                             // Second Horde attempt: the entered host with "mail." removed.
                             string newServer = Tab1SourceHost;
-                            // Replace removes every occurrence of "mail.", not only a leading one,
-                            // so "mail.example.com" becomes "example.com". A host without "mail."
+                            // Only a leading "mail." is removed, so "mail.example.com" becomes
+                            // "example.com". A host without a leading "mail."
                             // is unchanged and gets retried as is. A null host throws here, and
                             // the catch below handles it.
-                            newServer = newServer.Replace("mail.", "");
+                            newServer = newServer.StartsWith("mail.") ? newServer.Substring(5) : newServer;
+                            if (objMailBee.IsConnected)
+                                objMailBee.Disconnect();
                             if (objMailBee.Connect(newServer, sourcePort))
                             {
                                 if (objMailBee.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -318,6 +329,8 @@ namespace MacMBoxExport
                             {
                                 newServer = Tab1SourceEmail.Substring(i + 1);
                             }
+                            if (objMailBee.IsConnected)
+                                objMailBee.Disconnect();
                             if (objMailBee.Connect(newServer, sourcePort))
                             {
                                 if (objMailBee.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -381,6 +394,8 @@ namespace MacMBoxExport
                             tryNextOne = false;
                             // IBM Verse fallbacks are tried in this order: the entered host, then
                             // the ap host, then the ce host.
+                            if (objMailBee.IsConnected)
+                                objMailBee.Disconnect();
                             if (objMailBee.Connect("imap.notes.ap.collabserv.com", sourcePort))
                             {
                                 if (objMailBee.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -411,6 +426,8 @@ namespace MacMBoxExport
                         try
                         {
                             tryNextOne = false;
+                            if (objMailBee.IsConnected)
+                                objMailBee.Disconnect();
                             if (objMailBee.Connect("imap.notes.ce.collabserv.com", sourcePort))
                             {
                                 if (objMailBee.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -487,9 +504,11 @@ namespace MacMBoxExport
                         {
                             tryNextOne = false;
                             string newServer = Tab1SourceHost;
-                            // Same rule as the Horde branch: every "mail." is removed, so
+                            // Same rule as the Horde branch: a leading "mail." is removed, so
                             // "mail.example.com" is tried as "example.com".
-                            newServer = newServer.Replace("mail.", "");
+                            newServer = newServer.StartsWith("mail.") ? newServer.Substring(5) : newServer;
+                            if (objMailBee.IsConnected)
+                                objMailBee.Disconnect();
                             if (objMailBee.Connect(newServer, sourcePort))
                             {
                                 if (objMailBee.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -528,6 +547,8 @@ namespace MacMBoxExport
                             {
                                 newServer = Tab1SourceEmail.Substring(i + 1);
                             }
+                            if (objMailBee.IsConnected)
+                                objMailBee.Disconnect();
                             if (objMailBee.Connect(newServer, sourcePort))
                             {
                                 if (objMailBee.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -589,6 +610,8 @@ namespace MacMBoxExport
                 }
                 // Reached only when every candidate in the chosen branch has failed, because each
                 // success returns from inside its branch.
+                if (objMailBee.IsConnected)
+                    objMailBee.Disconnect();
                 sourceLoginFlag = false;
                 return (1);
             }
@@ -661,6 +684,8 @@ namespace MacMBoxExport
                             tryNextOne = false;
                             // Amazon Workmail fallbacks: the entered host, then us-west-2, then
                             // us-west-1, all on the entered port.
+                            if (objMailBeeL.IsConnected)
+                                objMailBeeL.Disconnect();
                             if (objMailBeeL.Connect("imap.mail.us-west-2.awsapps.com", sourcePort))
                             {
                                 if (objMailBeeL.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -691,6 +716,8 @@ namespace MacMBoxExport
                         try
                         {
                             tryNextOne = false;
+                            if (objMailBeeL.IsConnected)
+                                objMailBeeL.Disconnect();
                             if (objMailBeeL.Connect("imap.mail.us-west-1.awsapps.com", sourcePort))
                             {
                                 if (objMailBeeL.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -753,6 +780,8 @@ namespace MacMBoxExport
                             tryNextOne = false;
                             // GoDaddy fallbacks on the caller's client, in the same order as the
                             // other overload: europe, then asia.
+                            if (objMailBeeL.IsConnected)
+                                objMailBeeL.Disconnect();
                             if (objMailBeeL.Connect("imap.europe.secureserver.net", sourcePort))
                             {
                                 if (objMailBeeL.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -783,6 +812,8 @@ namespace MacMBoxExport
                         try
                         {
                             tryNextOne = false;
+                            if (objMailBeeL.IsConnected)
+                                objMailBeeL.Disconnect();
                             if (objMailBeeL.Connect("imap.asia.secureserver.net", sourcePort))
                             {
                                 if (objMailBeeL.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -846,9 +877,11 @@ namespace MacMBoxExport
                             tryNextOne = false;
 
                             string newServer = Tab1SourceHost;
-                            // Every "mail." in the host is removed: "mail.example.com" becomes
+                            // A leading "mail." in the host is removed: "mail.example.com" becomes
                             // "example.com". A host without it is retried unchanged.
-                            newServer = newServer.Replace("mail.", "");
+                            newServer = newServer.StartsWith("mail.") ? newServer.Substring(5) : newServer;
+                            if (objMailBeeL.IsConnected)
+                                objMailBeeL.Disconnect();
                             if (objMailBeeL.Connect(newServer, sourcePort))
                             {
                                 if (objMailBeeL.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -885,6 +918,8 @@ namespace MacMBoxExport
                             {
                                 newServer = Tab1SourceEmail.Substring(i + 1);
                             }
+                            if (objMailBeeL.IsConnected)
+                                objMailBeeL.Disconnect();
                             if (objMailBeeL.Connect(newServer, sourcePort))
                             {
                                 if (objMailBeeL.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -948,6 +983,8 @@ namespace MacMBoxExport
                             tryNextOne = false;
                             // IBM Verse fallbacks on the caller's client: the ap host, then the ce
                             // host.
+                            if (objMailBeeL.IsConnected)
+                                objMailBeeL.Disconnect();
                             if (objMailBeeL.Connect("imap.notes.ap.collabserv.com", sourcePort))
                             {
                                 if (objMailBeeL.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -978,6 +1015,8 @@ namespace MacMBoxExport
                         try
                         {
                             tryNextOne = false;
+                            if (objMailBeeL.IsConnected)
+                                objMailBeeL.Disconnect();
                             if (objMailBeeL.Connect("imap.notes.ce.collabserv.com", sourcePort))
                             {
                                 if (objMailBeeL.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -1053,7 +1092,9 @@ namespace MacMBoxExport
                         {
                             tryNextOne = false;
                             string newServer = Tab1SourceHost;
-                            newServer = newServer.Replace("mail.", "");
+                            newServer = newServer.StartsWith("mail.") ? newServer.Substring(5) : newServer;
+                            if (objMailBeeL.IsConnected)
+                                objMailBeeL.Disconnect();
                             if (objMailBeeL.Connect(newServer, sourcePort))
                             {
                                 if (objMailBeeL.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -1090,6 +1131,8 @@ namespace MacMBoxExport
                             {
                                 newServer = Tab1SourceEmail.Substring(i + 1);
                             }
+                            if (objMailBeeL.IsConnected)
+                                objMailBeeL.Disconnect();
                             if (objMailBeeL.Connect(newServer, sourcePort))
                             {
                                 if (objMailBeeL.Login(Tab1SourceEmail, Tab1SourcePass))
@@ -1150,7 +1193,9 @@ namespace MacMBoxExport
                     }
                 }
                 // Every attempt in the chosen branch failed. The caller's variable still holds the
-                // last Imap used, which is not logged in.
+                // last Imap used, which is not logged in, and is disconnected here.
+                if (objMailBeeL != null && objMailBeeL.IsConnected)
+                    objMailBeeL.Disconnect();
                 sourceLoginFlag = false;
                 return (1);
             }

@@ -57,6 +57,8 @@ namespace MailBee.ImapMail
 
         public void Disconnect() => client.Disconnect(true);
 
+        public bool IsConnected => client.IsConnected;
+
         public List<Folder> DownloadFolders()
         {
             return client.GetFolders(client.PersonalNamespaces[0])
