@@ -2,7 +2,8 @@
 # Local IMAP server for tests and tries: Debian's dovecot on 127.0.0.1 (no TLS), with seeded
 # mailboxes, and a small HTTP responder for the program's internet check. Installs dovecot if
 # needed; everything else lives in $MACMBOX_IMAP_DIR. Running it again starts afresh.
-#   users (password "secret"): alice (INBOX, Work, Work.Projects, Archive), bulk (30 in INBOX), bob (empty)
+#   users (password "secret"): alice (INBOX, Work, Work.Projects, Archive), bulk (30 in INBOX), bob (empty),
+#   dora (a quoted subject, a non-ASCII attachment name, an inline image)
 set -euo pipefail
 DIR=${MACMBOX_IMAP_DIR:-/tmp/macmbox-imap}
 PORT=${MACMBOX_IMAP_PORT:-10143}
@@ -34,7 +35,7 @@ else
 default_login_user = $MAIL_USER"
 fi
 
-printf '%s:{PLAIN}secret\n' alice bulk bob > "$DIR/users"
+printf '%s:{PLAIN}secret\n' alice bulk bob dora > "$DIR/users"
 cat > "$DIR/dovecot.conf" <<EOF
 base_dir = $DIR/run
 state_dir = $DIR/state
@@ -109,6 +110,10 @@ message alice Archive "Frank <frank@example.com>" "Old newsletter" "Fri, 01 Dec 
 for i in $(seq 1 30); do
     message bulk "" "Bulk Sender <bulk@example.com>" "Bulk message $i" "Wed, 01 Jan 2025 12:00:00 +0000" "Message number $i."
 done
+message dora "" "Eve <eve@example.com>" 'Re: "Final" plan' "Tue, 01 Apr 2025 09:05:07 +0000" "My CV is attached." "Résumé.txt"
+mkdir -p "$DIR/mail/dora/cur"
+printf 'From: Eve <eve@example.com>\nSubject: Newsletter\nDate: Wed, 02 Apr 2025 10:00:00 +0000\nMIME-Version: 1.0\nContent-Type: multipart/related; boundary="r"\n\n--r\nContent-Type: text/html; charset=utf-8\n\n<p><img src="cid:logo.png"> News</p>\n--r\nContent-Type: image/png; name="logo.png"\nContent-ID: <logo.png>\nContent-Disposition: inline; filename="logo.png"\nContent-Transfer-Encoding: base64\n\n%s\n--r--\n' \
+    "$(printf 'logo' | base64)" > "$DIR/mail/dora/cur/1800000000.M1.seed:2,S"
 mkdir -p "$DIR/mail/bob/cur" "$DIR/mail/bob/new" "$DIR/mail/bob/tmp"
 chown -R "$MAIL_USER:$MAIL_GROUP" "$DIR/mail"
 
@@ -122,5 +127,5 @@ for _ in $(seq 1 50); do
     listening "$PORT" && listening "$HTTP_PORT" && break
     sleep 0.2
 done
-echo "IMAP server: 127.0.0.1 port $PORT, users alice, bulk, bob, password secret"
+echo "IMAP server: 127.0.0.1 port $PORT, users alice, bulk, bob, dora, password secret"
 echo "export MACMBOX_INTERNET_CHECK_URL=http://127.0.0.1:$HTTP_PORT/"

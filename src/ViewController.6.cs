@@ -296,7 +296,7 @@ namespace MacMBoxExport
                 }
                 try
                 {
-                    ret_string = ret_string + ch_ForApostroph + mapiMessageObj.Subject + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForApostroph + mapiMessageObj.Subject.Replace("\"", "") + ch_ForApostroph + ch_ForComma;
                 }
                 catch
                 {

@@ -248,8 +248,8 @@ namespace MacMBoxExport
 						var toDisplayName = mailMessage.From[i].User;
 						var toAddress = mailMessage.From[i].Address;
 						messageCopyFromAddressesList += "<emailAddress" + " xml:space=\"preserve\" ";
-						messageCopyFromAddressesList += "OPFContactEmailAddressAddress=" + "\"" + toAddress + "\"" + " ";
-						messageCopyFromAddressesList += "OPFContactEmailAddressName=" + "\"" + toDisplayName + "\"" + " ";
+						messageCopyFromAddressesList += "OPFContactEmailAddressAddress=" + "\"" + System.Security.SecurityElement.Escape(toAddress) + "\"" + " ";
+						messageCopyFromAddressesList += "OPFContactEmailAddressName=" + "\"" + System.Security.SecurityElement.Escape(toDisplayName) + "\"" + " ";
 						messageCopyFromAddressesList += "OPFContactEmailAddressType=\"0\"" + ">" + "</emailAddress>";
 					}
 					messageCopyFromAddressesList += "</OPFMessageCopyFromAddresses>";
@@ -274,8 +274,8 @@ namespace MacMBoxExport
 						var toDisplayName = mailMessage.To[i].User;
 						var toAddress = mailMessage.To[i].Address;
 						messageCopyToAddressesList += "<emailAddress" + " xml:space=\"preserve\" ";
-						messageCopyToAddressesList += "OPFContactEmailAddressAddress=" + "\"" + toAddress + "\"" + " ";
-						messageCopyToAddressesList += "OPFContactEmailAddressName=" + "\"" + toDisplayName + "\"" + " ";
+						messageCopyToAddressesList += "OPFContactEmailAddressAddress=" + "\"" + System.Security.SecurityElement.Escape(toAddress) + "\"" + " ";
+						messageCopyToAddressesList += "OPFContactEmailAddressName=" + "\"" + System.Security.SecurityElement.Escape(toDisplayName) + "\"" + " ";
 						messageCopyToAddressesList += "OPFContactEmailAddressType=\"0\"" + ">" + "</emailAddress>";
 					}
 					messageCopyToAddressesList += "</OPFMessageCopyToAddresses>";
@@ -311,7 +311,7 @@ namespace MacMBoxExport
 					var mailDatePosTo = crXmlCtx.IndexOf(mailDateCloseBa, mailDatePosFrom);
 					mailDatePosTo += mailDateCloseBa.Length;
 					crXmlCtx = crXmlCtx.Remove(mailDatePosFrom, (mailDatePosTo - mailDatePosFrom));
-					var mailDate = mapiMessage.DeliveryTime.Year.ToString() + "-" + mapiMessage.DeliveryTime.Month.ToString() + "-" + mapiMessage.DeliveryTime.Day.ToString() + "T" + mapiMessage.DeliveryTime.Hour.ToString() + ":" + mapiMessage.DeliveryTime.Minute.ToString() + ":" + mapiMessage.DeliveryTime.Second.ToString();
+					var mailDate = mapiMessage.DeliveryTime.ToString("yyyy-MM-dd'T'HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 					var mailDateStr = string.Empty;
 					mailDateStr = mailDateOpenBa + " xml:space=\"preserve\">" + mailDate + mailDateCloseBa;
 					crXmlCtx = crXmlCtx.Insert(mailDatePosFrom, mailDateStr);
@@ -329,7 +329,7 @@ namespace MacMBoxExport
 					var mailDatePosTo = crXmlCtx.IndexOf(mailDateCloseBa, mailDatePosFrom);
 					mailDatePosTo += mailDateCloseBa.Length;;
 					crXmlCtx = crXmlCtx.Remove(mailDatePosFrom, (mailDatePosTo - mailDatePosFrom));
-					var mailDate = mapiMessage.DeliveryTime.Year.ToString() + "-" + mapiMessage.DeliveryTime.Month.ToString() + "-" + mapiMessage.DeliveryTime.Day.ToString() + "T" + mapiMessage.DeliveryTime.Hour.ToString() + ":" + mapiMessage.DeliveryTime.Minute.ToString() + ":" + mapiMessage.DeliveryTime.Second.ToString();
+					var mailDate = mapiMessage.DeliveryTime.ToString("yyyy-MM-dd'T'HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 					var mailDateStr = string.Empty;
 					mailDateStr = mailDateOpenBa + " xml:space=\"preserve\">" + mailDate + mailDateCloseBa;
 					crXmlCtx = crXmlCtx.Insert(mailDatePosFrom, mailDateStr);
@@ -347,7 +347,7 @@ namespace MacMBoxExport
 					var mailDatePosTo = crXmlCtx.IndexOf(mailDateCloseBa, mailDatePosFrom);
 					mailDatePosTo += mailDateCloseBa.Length;
 					crXmlCtx = crXmlCtx.Remove(mailDatePosFrom, (mailDatePosTo - mailDatePosFrom));
-					var mailDate = mapiMessage.DeliveryTime.Year.ToString() + "-" + mapiMessage.DeliveryTime.Month.ToString() + "-" + mapiMessage.DeliveryTime.Day.ToString() + "T" + mapiMessage.DeliveryTime.Hour.ToString() + ":" + mapiMessage.DeliveryTime.Minute.ToString() + ":" + mapiMessage.DeliveryTime.Second.ToString();
+					var mailDate = mapiMessage.ClientSubmitTime.ToString("yyyy-MM-dd'T'HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 					var mailDateStr = string.Empty;
 					mailDateStr = mailDateOpenBa + " xml:space=\"preserve\">" + mailDate + mailDateCloseBa;
 					crXmlCtx = crXmlCtx.Insert(mailDatePosFrom, mailDateStr);
@@ -461,7 +461,7 @@ namespace MacMBoxExport
 						DestinationFile2.Write(archiveTempHeaderBata4, 0, 8);
 						string shortFileName = localFilename;
 						// write header filename length
-						short sNum = (short)shortFileName.Length;
+						short sNum = (short)Encoding.UTF8.GetByteCount(shortFileName);
 						byte lowByte = (byte)sNum;
 						DestinationFile2.WriteByte(lowByte);
 						byte highByte = (byte)(sNum >> 8);
@@ -555,7 +555,7 @@ namespace MacMBoxExport
 						DestinationFile2.Write(archiveTempHeaderBata4, 0, 8);
 						string shortFileName = localFilename;
 						// write header filename length
-						short sNum = (short)shortFileName.Length;
+						short sNum = (short)Encoding.UTF8.GetByteCount(shortFileName);
 						byte lowByte = (byte)sNum;
 						DestinationFile2.WriteByte(lowByte);
 						byte highByte = (byte)(sNum >> 8);

@@ -47,6 +47,9 @@ namespace Aspose.Email.Mapi
 
         public DateTime DeliveryTime => mime.Date.DateTime;
 
+        /// <summary>The message's Date header, set by the sender's client when it sent it.</summary>
+        public DateTime ClientSubmitTime => mime.Date.DateTime;
+
         public string Subject => mime.Subject ?? "";
 
         public string Body => mime.TextBody ?? Regex.Replace(BodyHtml, "<[^>]*>", "");

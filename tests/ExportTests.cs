@@ -57,6 +57,18 @@ namespace MacMBoxExport.Tests
         }
 
         [Theory]
+        [InlineData("OLM", "Re: \"Final\" plan")]
+        [InlineData("CSV", "Re: Final plan")]
+        public void AQuotedSubjectANonAsciiNameAndAnInlineImageKeepTheirPlace(string type, string subject)
+        {
+            using var app = new App();
+            Export(app, "dora", type, app.Home + "/backup");
+            var messages = ReadBack(type, app.Home + "/backup");
+            Assert.Contains(messages, m => m.Subject == subject && m.Attachments.SequenceEqual(new[] { "Résumé.txt" }));
+            Assert.Contains(messages, m => m.Subject == "Newsletter" && m.Attachments.SequenceEqual(new[] { "logo.png" }));
+        }
+
+        [Theory]
         [InlineData(new[] { "check Tab3Check1SubCheck on", "set Tab3Check1SubText REPORT" }, new[] { "Quarterly report" })]
         [InlineData(new[] { "check Tab3Check1DateRangeCheck on", "pick SDate 1", "pick SMonth Jan", "pick SYear 2025", "pick EDate 31", "pick EMonth Mar", "pick EYear 2025" },
             new[] { "Project kickoff", "Quarterly report", "Lunch on Friday" })]
@@ -145,6 +157,8 @@ namespace MacMBoxExport.Tests
                     return olm.Entries.Where(e => e.Name.EndsWith(".xml")).Select(e =>
                     {
                         var email = XDocument.Load(e.Open()).Root.Element("email");
+                        foreach (string time in new[] { "OPFMessageCopySentTime", "OPFMessageCopyReceivedTime", "OPFMessageCopyModDate" })
+                            Assert.Matches(@"^\d{4}-\d\d-\d\dT\d\d:\d\d:\d\d$", (string)email.Element(time));
                         // An attachment counts where its URL names a file of the archive, of the size given.
                         var attachments = email.Descendants("messageAttachment")
                             .Where(a => olm.GetEntry((string)a.Attribute("OPFAttachmentURL"))?.Length == (long)a.Attribute("OPFAttachmentContentFileSize"))
