@@ -757,7 +757,7 @@ namespace MacMBoxExport
                         // ".default" directory scan below is used instead.
                         reader.ReadLine();
                         // read second line
-                        relativePath = reader.ReadLine();
+                        relativePath = reader.ReadLine() ?? string.Empty;
                         relativePath = relativePath.Replace("Default=Profiles/", "");
                     }
 

@@ -517,9 +517,9 @@ namespace MacMBoxExport
 
 		#region Check box Click
 		/// <summary>
-		/// When Tab3Check21 is turned on, every individual filter checkbox is cleared, so that
-		/// option and the single filters are never checked at the same time. Turning it off leaves
-		/// the other boxes unchanged.
+		/// When Tab3Check21 is turned on, every individual filter checkbox is cleared and each
+		/// box's handler then disables its inputs, so that option and the single filters are never
+		/// checked at the same time. Turning it off leaves the other boxes unchanged.
 		/// </summary>
 		partial void CheckBoxClick(Foundation.NSObject sender)
 		{
@@ -532,6 +532,12 @@ namespace MacMBoxExport
 				Tab3Check1ToCheck.State = NSCellStateValue.Off;
 				Tab3Check1SubCheck.State = NSCellStateValue.Off;
 				Tab3Check22.State = NSCellStateValue.Off;
+				BodyClick(sender);
+				ESizeClick(sender);
+				DateRangeClick(sender);
+				FromClick(sender);
+				SubClick(sender);
+				AttSizeClick(sender);
 			}
 		}
 		#endregion 
