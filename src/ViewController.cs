@@ -285,9 +285,9 @@ namespace MacMBoxExport
                             // Second Horde attempt: the entered host with "mail." removed.
                             string newServer = Tab1SourceHost;
                             // Only a leading "mail." is removed, so "mail.example.com" becomes
-                            // "example.com". A host without a leading "mail."
-                            // is unchanged and gets retried as is. A null host throws here, and
-                            // the catch below handles it.
+                            // "example.com". A host without a leading "mail." is unchanged and
+                            // gets retried as is. A null host throws here, and the catch below
+                            // handles it.
                             newServer = newServer.StartsWith("mail.") ? newServer.Substring(5) : newServer;
                             if (objMailBee.IsConnected)
                                 objMailBee.Disconnect();
