@@ -66,15 +66,15 @@ namespace MacMBoxExport
         // Export type, naming, filters and destination
         int iExportType;
         int SelectedNamingCon;
-        bool T3C11;
-        bool T3C12;
-        bool T3C13;
-        bool T3C14;
+        bool DateRangeFilterFlag;
+        bool FromFilterFlag;
+        bool ToFilterFlag;
+        bool SubjectFilterFlag;
         string strSubCtrl;
         string strFromCtrl;
         string strToCtrl;
-        DateTime nsDate1;
-        DateTime nsDate2;
+        DateTime filterStartDate;
+        DateTime filterEndDate;
         string strDestFilePathTab3;
         string IMAPEmailDest;
         string IMAPPassDest;

@@ -125,7 +125,7 @@ namespace MacMBoxExport
                 {
                     // A filter counts as enabled before its check runs, so an exception inside the
                     // check leaves it unsatisfied and rejects the message.
-                    if (T3C14)
+                    if (SubjectFilterFlag)
                     {
                         i_TotalEnabled++;
                         if (str_SubMailMessage.Length > 0)
@@ -162,7 +162,7 @@ namespace MacMBoxExport
                 { }
                 try
                 {
-                    if (T3C12)
+                    if (FromFilterFlag)
                     {
                         i_TotalEnabled++;
                         if (str_FromMailMessage.Length > 0)
@@ -194,7 +194,7 @@ namespace MacMBoxExport
                 { }
                 try
                 {
-                    if (T3C13)
+                    if (ToFilterFlag)
                     {
                         i_TotalEnabled++;
                         if (str_ToMailMessage.Length > 0)
@@ -229,15 +229,15 @@ namespace MacMBoxExport
                     // The date filter works on whole days, with the start day inclusive and the
                     // end day exclusive. For a range from day 1 to day 5 of a month, a message on
                     // day 4 at 23:59 passes and one on day 5 at 00:01 does not.
-                    if (T3C11)
+                    if (DateRangeFilterFlag)
                     {
                         i_TotalEnabled++;
-                        DateTime datetime1 = new DateTime(nsDate1.Year, nsDate1.Month, nsDate1.Day);
+                        DateTime datetime1 = new DateTime(filterStartDate.Year, filterStartDate.Month, filterStartDate.Day);
                         DateTime datetime1Mm = new DateTime(dt_TimeMailMessage.Year, dt_TimeMailMessage.Month, dt_TimeMailMessage.Day);
                         int val1 = DateTime.Compare(datetime1Mm, datetime1);
                         if (val1 >= 0)
                         {
-                            DateTime datetime2 = new DateTime(nsDate2.Year, nsDate2.Month, nsDate2.Day);
+                            DateTime datetime2 = new DateTime(filterEndDate.Year, filterEndDate.Month, filterEndDate.Day);
                             int val2 = DateTime.Compare(datetime1Mm, datetime2);
                             if (val2 < 0)
                             {
