@@ -17,17 +17,16 @@ namespace MacMBoxExport
 			try
 			{
 				File.Copy (Path.Combine (AppContext.BaseDirectory, "messsage.dat"), strXMLPath, true);
-				var arrCrXmlBata = File.ReadAllBytes (strXMLPath);
-				var crXmlCtx = Encoding.UTF8.GetString (arrCrXmlBata);
+				var xmlText = Encoding.UTF8.GetString (File.ReadAllBytes (strXMLPath));
 				try
 				{
 					var messageCopyAttachmentList = string.Empty;
-					var source111 = strFolderPath + "/" + "com.microsoft.__Attachments";
+					var attachmentFolder = strFolderPath + "/" + "com.microsoft.__Attachments";
 					if (mailMessage.Attachments.Count > 0 || mapiMessage.Attachments.Count > 0)
 					{
-						if (!Directory.Exists (source111))
+						if (!Directory.Exists (attachmentFolder))
 						{
-							Directory.CreateDirectory (source111);
+							Directory.CreateDirectory (attachmentFolder);
 						}
 						try
 						{
@@ -62,16 +61,16 @@ namespace MacMBoxExport
 								}
 								var fileName = string.Empty;
 								if (attachment.LongFileName != null)
-									fileName = (string)attachment.LongFileName;
+									fileName = attachment.LongFileName;
 								else if (attachment.DisplayName != null)
 									fileName = attachment.DisplayName;
 								else if (attachment.FileName != null)
 									fileName = attachment.FileName;
-								var destFile11 = AttachmentSavePath (source111, fileName);
-								attachment.Save (destFile11);
-								if (File.Exists(destFile11))
+								var attachmentPath = AttachmentSavePath (attachmentFolder, fileName);
+								attachment.Save (attachmentPath);
+								if (File.Exists(attachmentPath))
 								{
-									long fileSize = new FileInfo(destFile11).Length;
+									long fileSize = new FileInfo(attachmentPath).Length;
 									var messageAttachmentList = "<messageAttachment xml:space=\"preserve\"" + " ";
 
 									string extension = string.Empty;
@@ -87,8 +86,7 @@ namespace MacMBoxExport
 									}
 									messageAttachmentList += "OPFAttachmentContentExtension=" + "\"" + extension + "\"" + " ";
 
-									var intSize = "D";
-									var strSize = fileSize.ToString (intSize);
+									var strSize = fileSize.ToString ("D");
 									messageAttachmentList += "OPFAttachmentContentFileSize=" + "\"" + strSize + "\"" + " ";
 
 									if (contentId.Length > 0)
@@ -97,8 +95,7 @@ namespace MacMBoxExport
 									}
 									messageAttachmentList += "OPFAttachmentContentType=" + "\"" + attachment.MimeTag.ToString() + "\"" + " ";
 									messageAttachmentList += "OPFAttachmentName=" + "\"" + fileName + "\"" + " ";
-									string localFilename = string.Empty;
-									localFilename = destFile11.Remove (0, strDestFilePathTab3.Length + 1);
+									string localFilename = attachmentPath.Remove (0, strDestFilePathTab3.Length + 1);
 									localFilename = localFilename.Replace ('\\', '/');
 									messageAttachmentList += "OPFAttachmentURL=" + "\"" + localFilename + "\"" + "></messageAttachment>";
 									messageCopyAttachmentList += messageAttachmentList;
@@ -115,11 +112,11 @@ namespace MacMBoxExport
 					{
 						try
 						{
-							var destFile11 = AttachmentSavePath (source111, attachment.Name);
-							attachment.Save (destFile11);
-							if (File.Exists(destFile11))
+							var attachmentPath = AttachmentSavePath (attachmentFolder, attachment.Name);
+							attachment.Save (attachmentPath);
+							if (File.Exists(attachmentPath))
 							{
-								long fileSize = new FileInfo(destFile11).Length;
+								long fileSize = new FileInfo(attachmentPath).Length;
 								var messageAttachmentList = "<messageAttachment xml:space=\"preserve\"" + " ";
 								string extension = string.Empty;
 								var extPos = attachment.Name.LastIndexOf (".");
@@ -129,14 +126,12 @@ namespace MacMBoxExport
 								}
 								messageAttachmentList += "OPFAttachmentContentExtension=" + "\"" + extension + "\"" + " ";
 
-								var intSize = "D";
-								var strSize = fileSize.ToString (intSize);
+								var strSize = fileSize.ToString ("D");
 								messageAttachmentList += "OPFAttachmentContentFileSize=" + "\"" + strSize + "\"" + " ";
 
 								messageAttachmentList += "OPFAttachmentContentType=" + "\"" + attachment.ContentType.MediaType.ToString() + "\"" + " ";
 								messageAttachmentList += "OPFAttachmentName=" + "\"" + attachment.Name + "\"" + " ";
-								string localFilename = string.Empty;
-								localFilename = destFile11.Remove (0, strDestFilePathTab3.Length + 1);
+								string localFilename = attachmentPath.Remove (0, strDestFilePathTab3.Length + 1);
 								localFilename = localFilename.Replace ('\\', '/');
 								messageAttachmentList += "OPFAttachmentURL=" + "\"" + localFilename + "\"" + "></messageAttachment>";
 								messageCopyAttachmentList += messageAttachmentList;
@@ -153,8 +148,8 @@ namespace MacMBoxExport
 					{
 						messageCopyAttachmentList += "</OPFMessageCopyAttachmentList>";
 						var messageCopyBase = "<OPFMessageCopyBody";
-						var messageCopyPos = crXmlCtx.IndexOf(messageCopyBase, 0);
-						crXmlCtx = crXmlCtx.Insert(messageCopyPos, messageCopyAttachmentList);
+						var messageCopyPos = xmlText.IndexOf(messageCopyBase, 0);
+						xmlText = xmlText.Insert(messageCopyPos, messageCopyAttachmentList);
 					}
 				}
 				catch(Exception ex)
@@ -176,11 +171,10 @@ namespace MacMBoxExport
 						strMessageCopyBase = "<OPFMessageCopyBody";
 						strMessageCopyEnd = "</OPFMessageCopyBody>";
 					}
-					var posMsgCopyBase = crXmlCtx.IndexOf(strMessageCopyBase, 0);
-					var posMsgCopyEnd = crXmlCtx.IndexOf(strMessageCopyEnd, posMsgCopyBase);
+					var posMsgCopyBase = xmlText.IndexOf(strMessageCopyBase, 0);
+					var posMsgCopyEnd = xmlText.IndexOf(strMessageCopyEnd, posMsgCopyBase);
 					posMsgCopyEnd += strMessageCopyEnd.Length;
-					crXmlCtx = crXmlCtx.Remove(posMsgCopyBase, (posMsgCopyEnd - posMsgCopyBase));
-					var strMessageCopy = string.Empty;
+					xmlText = xmlText.Remove(posMsgCopyBase, (posMsgCopyEnd - posMsgCopyBase));
 					var mailMessBody = string.Empty;
 					if (mapiMessage.BodyType == BodyContentType.Html)
 					{
@@ -194,8 +188,8 @@ namespace MacMBoxExport
 					mailMessBody = mailMessBody.Replace("&", "&amp;");
 					mailMessBody = mailMessBody.Replace("<", "&lt;");
 					mailMessBody = mailMessBody.Replace(">", "&gt;");
-					strMessageCopy = strMessageCopyBase + " xml:space=\"preserve\">" + mailMessBody + strMessageCopyEnd;
-					crXmlCtx = crXmlCtx.Insert(posMsgCopyBase, strMessageCopy);
+					var strMessageCopy = strMessageCopyBase + " xml:space=\"preserve\">" + mailMessBody + strMessageCopyEnd;
+					xmlText = xmlText.Insert(posMsgCopyBase, strMessageCopy);
 				}
 				catch(Exception ex)
 				{
@@ -225,8 +219,8 @@ namespace MacMBoxExport
 					if (mailMessage.CC.Count > 0 && messageCopyCCAddressesList.Length > 0)
 					{
 						var messageCopyBase = "<OPFMessageCopyToAddresses";
-						var messageCopyPos = crXmlCtx.IndexOf(messageCopyBase, 0);
-						crXmlCtx = crXmlCtx.Insert(messageCopyPos, messageCopyCCAddressesList);
+						var messageCopyPos = xmlText.IndexOf(messageCopyBase, 0);
+						xmlText = xmlText.Insert(messageCopyPos, messageCopyCCAddressesList);
 					}
 				}
 				catch(Exception ex)
@@ -238,22 +232,22 @@ namespace MacMBoxExport
 				{
 					var messageCopyBase = "<OPFMessageCopyFromAddresses";
 					var messageCopyEnd = "</OPFMessageCopyFromAddresses>";
-					var posMessageCopyBase = crXmlCtx.IndexOf(messageCopyBase, 0);
-					var posMessageCopyEnd = crXmlCtx.IndexOf(messageCopyEnd, posMessageCopyBase);
+					var posMessageCopyBase = xmlText.IndexOf(messageCopyBase, 0);
+					var posMessageCopyEnd = xmlText.IndexOf(messageCopyEnd, posMessageCopyBase);
 					posMessageCopyEnd += messageCopyEnd.Length;
-					crXmlCtx = crXmlCtx.Remove(posMessageCopyBase, (posMessageCopyEnd - posMessageCopyBase));
+					xmlText = xmlText.Remove(posMessageCopyBase, (posMessageCopyEnd - posMessageCopyBase));
 					var messageCopyFromAddressesList = "<OPFMessageCopyFromAddresses" + " xml:space=\"preserve\">";
 					for (var i = 0; i < mailMessage.From.Count; i++)
 					{
-						var toDisplayName = mailMessage.From[i].User;
-						var toAddress = mailMessage.From[i].Address;
+						var fromDisplayName = mailMessage.From[i].User;
+						var fromAddress = mailMessage.From[i].Address;
 						messageCopyFromAddressesList += "<emailAddress" + " xml:space=\"preserve\" ";
-						messageCopyFromAddressesList += "OPFContactEmailAddressAddress=" + "\"" + System.Security.SecurityElement.Escape(toAddress) + "\"" + " ";
-						messageCopyFromAddressesList += "OPFContactEmailAddressName=" + "\"" + System.Security.SecurityElement.Escape(toDisplayName) + "\"" + " ";
+						messageCopyFromAddressesList += "OPFContactEmailAddressAddress=" + "\"" + System.Security.SecurityElement.Escape(fromAddress) + "\"" + " ";
+						messageCopyFromAddressesList += "OPFContactEmailAddressName=" + "\"" + System.Security.SecurityElement.Escape(fromDisplayName) + "\"" + " ";
 						messageCopyFromAddressesList += "OPFContactEmailAddressType=\"0\"" + ">" + "</emailAddress>";
 					}
 					messageCopyFromAddressesList += "</OPFMessageCopyFromAddresses>";
-					crXmlCtx = crXmlCtx.Insert(posMessageCopyBase, messageCopyFromAddressesList);
+					xmlText = xmlText.Insert(posMessageCopyBase, messageCopyFromAddressesList);
 				}
 				catch(Exception ex)
 				{
@@ -264,10 +258,10 @@ namespace MacMBoxExport
 				{
 					var messageCopyBase = "<OPFMessageCopyToAddresses";
 					var messageCopyEnd = "</OPFMessageCopyToAddresses>";
-					var posMessageCopyBase = crXmlCtx.IndexOf(messageCopyBase, 0);
-					var posMessageCopyEnd = crXmlCtx.IndexOf(messageCopyEnd, posMessageCopyBase);
+					var posMessageCopyBase = xmlText.IndexOf(messageCopyBase, 0);
+					var posMessageCopyEnd = xmlText.IndexOf(messageCopyEnd, posMessageCopyBase);
 					posMessageCopyEnd += messageCopyEnd.Length;
-					crXmlCtx = crXmlCtx.Remove(posMessageCopyBase, (posMessageCopyEnd - posMessageCopyBase));
+					xmlText = xmlText.Remove(posMessageCopyBase, (posMessageCopyEnd - posMessageCopyBase));
 					var messageCopyToAddressesList = "<OPFMessageCopyToAddresses" + " xml:space=\"preserve\">";
 					for (var i = 0; i < mailMessage.To.Count; i++)
 					{
@@ -279,7 +273,7 @@ namespace MacMBoxExport
 						messageCopyToAddressesList += "OPFContactEmailAddressType=\"0\"" + ">" + "</emailAddress>";
 					}
 					messageCopyToAddressesList += "</OPFMessageCopyToAddresses>";
-					crXmlCtx = crXmlCtx.Insert(posMessageCopyBase, messageCopyToAddressesList);
+					xmlText = xmlText.Insert(posMessageCopyBase, messageCopyToAddressesList);
 				}
 				catch(Exception ex)
 				{
@@ -288,15 +282,14 @@ namespace MacMBoxExport
 				}
 				try
 				{
-					var mailSubjOpenBas = "<OPFMessageCopySubject";
-					var mailSubjCloseBas = "</OPFMessageCopySubject>";
-					var mailSubjPosFrom = crXmlCtx.IndexOf(mailSubjOpenBas, 0);
-					var mailSubjPosTo = crXmlCtx.IndexOf(mailSubjCloseBas, mailSubjPosFrom);
-					mailSubjPosTo += mailSubjCloseBas.Length;
-					crXmlCtx = crXmlCtx.Remove(mailSubjPosFrom, (mailSubjPosTo - mailSubjPosFrom));
-					var mailSubject = string.Empty;
-					mailSubject = mailSubjOpenBas + " xml:space=\"preserve\">" + System.Security.SecurityElement.Escape(mapiMessage.Subject) + mailSubjCloseBas;
-					crXmlCtx = crXmlCtx.Insert(mailSubjPosFrom, mailSubject);
+					var subjectOpenTag = "<OPFMessageCopySubject";
+					var subjectCloseTag = "</OPFMessageCopySubject>";
+					var mailSubjPosFrom = xmlText.IndexOf(subjectOpenTag, 0);
+					var mailSubjPosTo = xmlText.IndexOf(subjectCloseTag, mailSubjPosFrom);
+					mailSubjPosTo += subjectCloseTag.Length;
+					xmlText = xmlText.Remove(mailSubjPosFrom, (mailSubjPosTo - mailSubjPosFrom));
+					var mailSubject = subjectOpenTag + " xml:space=\"preserve\">" + System.Security.SecurityElement.Escape(mapiMessage.Subject) + subjectCloseTag;
+					xmlText = xmlText.Insert(mailSubjPosFrom, mailSubject);
 				}
 				catch(Exception ex)
 				{
@@ -305,16 +298,15 @@ namespace MacMBoxExport
 				}
 				try
 				{
-					var mailDateOpenBa = "<OPFMessageCopyModDate";
-					var mailDateCloseBa = "</OPFMessageCopyModDate>";
-					var mailDatePosFrom = crXmlCtx.IndexOf(mailDateOpenBa, 0);
-					var mailDatePosTo = crXmlCtx.IndexOf(mailDateCloseBa, mailDatePosFrom);
-					mailDatePosTo += mailDateCloseBa.Length;
-					crXmlCtx = crXmlCtx.Remove(mailDatePosFrom, (mailDatePosTo - mailDatePosFrom));
+					var dateOpenTag = "<OPFMessageCopyModDate";
+					var dateCloseTag = "</OPFMessageCopyModDate>";
+					var mailDatePosFrom = xmlText.IndexOf(dateOpenTag, 0);
+					var mailDatePosTo = xmlText.IndexOf(dateCloseTag, mailDatePosFrom);
+					mailDatePosTo += dateCloseTag.Length;
+					xmlText = xmlText.Remove(mailDatePosFrom, (mailDatePosTo - mailDatePosFrom));
 					var mailDate = mapiMessage.DeliveryTime.ToString("yyyy-MM-dd'T'HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-					var mailDateStr = string.Empty;
-					mailDateStr = mailDateOpenBa + " xml:space=\"preserve\">" + mailDate + mailDateCloseBa;
-					crXmlCtx = crXmlCtx.Insert(mailDatePosFrom, mailDateStr);
+					var mailDateStr = dateOpenTag + " xml:space=\"preserve\">" + mailDate + dateCloseTag;
+					xmlText = xmlText.Insert(mailDatePosFrom, mailDateStr);
 				}
 				catch(Exception ex)
 				{
@@ -323,16 +315,15 @@ namespace MacMBoxExport
 				}
 				try
 				{
-					var mailDateOpenBa = "<OPFMessageCopyReceivedTime";
-					var mailDateCloseBa = "</OPFMessageCopyReceivedTime>";
-					var mailDatePosFrom = crXmlCtx.IndexOf(mailDateOpenBa, 0);
-					var mailDatePosTo = crXmlCtx.IndexOf(mailDateCloseBa, mailDatePosFrom);
-					mailDatePosTo += mailDateCloseBa.Length;;
-					crXmlCtx = crXmlCtx.Remove(mailDatePosFrom, (mailDatePosTo - mailDatePosFrom));
+					var dateOpenTag = "<OPFMessageCopyReceivedTime";
+					var dateCloseTag = "</OPFMessageCopyReceivedTime>";
+					var mailDatePosFrom = xmlText.IndexOf(dateOpenTag, 0);
+					var mailDatePosTo = xmlText.IndexOf(dateCloseTag, mailDatePosFrom);
+					mailDatePosTo += dateCloseTag.Length;
+					xmlText = xmlText.Remove(mailDatePosFrom, (mailDatePosTo - mailDatePosFrom));
 					var mailDate = mapiMessage.DeliveryTime.ToString("yyyy-MM-dd'T'HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-					var mailDateStr = string.Empty;
-					mailDateStr = mailDateOpenBa + " xml:space=\"preserve\">" + mailDate + mailDateCloseBa;
-					crXmlCtx = crXmlCtx.Insert(mailDatePosFrom, mailDateStr);
+					var mailDateStr = dateOpenTag + " xml:space=\"preserve\">" + mailDate + dateCloseTag;
+					xmlText = xmlText.Insert(mailDatePosFrom, mailDateStr);
 				}
 				catch(Exception ex)
 				{
@@ -341,16 +332,15 @@ namespace MacMBoxExport
 				}
 				try
 				{
-					var mailDateOpenBa = "<OPFMessageCopySentTime";
-					var mailDateCloseBa = "</OPFMessageCopySentTime>";
-					var mailDatePosFrom = crXmlCtx.IndexOf(mailDateOpenBa, 0);
-					var mailDatePosTo = crXmlCtx.IndexOf(mailDateCloseBa, mailDatePosFrom);
-					mailDatePosTo += mailDateCloseBa.Length;
-					crXmlCtx = crXmlCtx.Remove(mailDatePosFrom, (mailDatePosTo - mailDatePosFrom));
+					var dateOpenTag = "<OPFMessageCopySentTime";
+					var dateCloseTag = "</OPFMessageCopySentTime>";
+					var mailDatePosFrom = xmlText.IndexOf(dateOpenTag, 0);
+					var mailDatePosTo = xmlText.IndexOf(dateCloseTag, mailDatePosFrom);
+					mailDatePosTo += dateCloseTag.Length;
+					xmlText = xmlText.Remove(mailDatePosFrom, (mailDatePosTo - mailDatePosFrom));
 					var mailDate = mapiMessage.ClientSubmitTime.ToString("yyyy-MM-dd'T'HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-					var mailDateStr = string.Empty;
-					mailDateStr = mailDateOpenBa + " xml:space=\"preserve\">" + mailDate + mailDateCloseBa;
-					crXmlCtx = crXmlCtx.Insert(mailDatePosFrom, mailDateStr);
+					var mailDateStr = dateOpenTag + " xml:space=\"preserve\">" + mailDate + dateCloseTag;
+					xmlText = xmlText.Insert(mailDatePosFrom, mailDateStr);
 				}
 				catch(Exception ex)
 				{
@@ -361,14 +351,14 @@ namespace MacMBoxExport
 				{
 					try
 					{
-						var mailHasHtmlOpenBa = "<OPFMessageGetHasHTML";
-						var mailHasHtmlCloseBa = "</OPFMessageGetHasHTML>";
-						var mailHasHtmlPosFrom = crXmlCtx.IndexOf(mailHasHtmlOpenBa, 0);
-						var mailHasHtmlPosTo = crXmlCtx.IndexOf(mailHasHtmlCloseBa, mailHasHtmlPosFrom);
-						mailHasHtmlPosTo += mailHasHtmlCloseBa.Length;
-						crXmlCtx = crXmlCtx.Remove(mailHasHtmlPosFrom, (mailHasHtmlPosTo - mailHasHtmlPosFrom));
-						var mailHasHtmlStr = mailHasHtmlOpenBa + " xml:space=\"preserve\">" + "1" + mailHasHtmlCloseBa;
-						crXmlCtx = crXmlCtx.Insert(mailHasHtmlPosFrom, mailHasHtmlStr);
+						var hasHtmlOpenTag = "<OPFMessageGetHasHTML";
+						var hasHtmlCloseTag = "</OPFMessageGetHasHTML>";
+						var mailHasHtmlPosFrom = xmlText.IndexOf(hasHtmlOpenTag, 0);
+						var mailHasHtmlPosTo = xmlText.IndexOf(hasHtmlCloseTag, mailHasHtmlPosFrom);
+						mailHasHtmlPosTo += hasHtmlCloseTag.Length;
+						xmlText = xmlText.Remove(mailHasHtmlPosFrom, (mailHasHtmlPosTo - mailHasHtmlPosFrom));
+						var mailHasHtmlStr = hasHtmlOpenTag + " xml:space=\"preserve\">" + "1" + hasHtmlCloseTag;
+						xmlText = xmlText.Insert(mailHasHtmlPosFrom, mailHasHtmlStr);
 					}
 					catch(Exception ex)
 					{
@@ -376,7 +366,7 @@ namespace MacMBoxExport
 						Log.WriteErrorLog (" " + strLogText + " CXF014");
 					}
 				}
-				File.WriteAllBytes(strXMLPath, System.Text.Encoding.UTF8.GetBytes(crXmlCtx));
+				File.WriteAllBytes(strXMLPath, System.Text.Encoding.UTF8.GetBytes(xmlText));
 			}
 			catch(Exception ex)
 			{
@@ -400,7 +390,7 @@ namespace MacMBoxExport
 				List<long> arrayOffsetsOfEntries = new List<long> ();
 				string localFilename = string.Empty;
 				string[] fileEntries = Directory.GetFileSystemEntries (strFolderPath, "*", SearchOption.AllDirectories);
-				var DestinationFile2 = File.Create(strOLMPath);
+				var olmFile = File.Create(strOLMPath);
 				byte[] headerData = { 0x50, 0x4B, 0x03, 0x04, 0x2D, 0x00, 0x00, 0x08, 0x00, 0x00 };
 				int numberEntries = 0;
 				foreach (string fileName in fileEntries)
@@ -415,21 +405,20 @@ namespace MacMBoxExport
 						}
 						numberEntries++;
 						//save record start
-						long position = DestinationFile2.Position;
+						long position = olmFile.Position;
 						arrayOffsetsOfEntries.Add (position);
 
-						DestinationFile2.Write(headerData, 0, 10);
+						olmFile.Write(headerData, 0, 10);
 						try
 						{
-							byte[] archiveTempHeaderBata3 = { 0x23, 0x3E, 0xA7, 0x4C};
-							DestinationFile2.Write(archiveTempHeaderBata3, 0, 4);
+							byte[] dosTimeAndDate = { 0x23, 0x3E, 0xA7, 0x4C};
+							olmFile.Write(dosTimeAndDate, 0, 4);
 						}
 						catch(Exception ex)
 						{
 							var strLogText = string.Format( "{0} exception caught", ex);
 							Log.WriteErrorLog (" " + strLogText + " COF01");
 						}
-						string uploadfile1 = string.Empty;
 						int archiveLen = 0;
 						try
 						{
@@ -442,14 +431,13 @@ namespace MacMBoxExport
 								arrCrcData[2] = (byte)((crc >> 16) & 0xFF);
 								arrCrcData[1] = (byte)((crc >> 8) & 0xFF);
 								arrCrcData[0] = (byte)(crc & 0xFF);
-								DestinationFile2.Write(arrCrcData, 0, 4);
+								olmFile.Write(arrCrcData, 0, 4);
 								archiveLen = content.Length;
-								uploadfile1 = Encoding.UTF8.GetString(content);
 							}
 							else
 							{
 								byte[] arrCrcData = new byte[4];
-								DestinationFile2.Write(arrCrcData, 0, 4);
+								olmFile.Write(arrCrcData, 0, 4);
 							}
 						}
 						catch(Exception ex)
@@ -457,35 +445,34 @@ namespace MacMBoxExport
 							var strLogText = string.Format( "{0} exception caught", ex);
 							Log.WriteErrorLog (" " + strLogText + " COF02");
 						}
-						byte[] archiveTempHeaderBata4 = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF};
-						DestinationFile2.Write(archiveTempHeaderBata4, 0, 8);
-						string shortFileName = localFilename;
+						byte[] zip64SizeMarkers = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF};
+						olmFile.Write(zip64SizeMarkers, 0, 8);
 						// write header filename length
-						short sNum = (short)Encoding.UTF8.GetByteCount(shortFileName);
-						byte lowByte = (byte)sNum;
-						DestinationFile2.WriteByte(lowByte);
-						byte highByte = (byte)(sNum >> 8);
-						DestinationFile2.WriteByte(highByte);
-						byte[] archiveTempHeaderBata5 = { 0x14,  0x00};
-						DestinationFile2.Write(archiveTempHeaderBata5, 0, 2);
-						byte[] arrlocalFilename = Encoding.UTF8.GetBytes(shortFileName);
-						DestinationFile2.Write(arrlocalFilename, 0, arrlocalFilename.Length);
-						byte[] arrHeadBata3 = { 0x01,  0x00,  0x10,  0x00};
-						DestinationFile2.Write(arrHeadBata3, 0, 4);
+						short nameLength = (short)Encoding.UTF8.GetByteCount(localFilename);
+						byte lowByte = (byte)nameLength;
+						olmFile.WriteByte(lowByte);
+						byte highByte = (byte)(nameLength >> 8);
+						olmFile.WriteByte(highByte);
+						byte[] extraFieldLength = { 0x14,  0x00};
+						olmFile.Write(extraFieldLength, 0, 2);
+						byte[] arrlocalFilename = Encoding.UTF8.GetBytes(localFilename);
+						olmFile.Write(arrlocalFilename, 0, arrlocalFilename.Length);
+						byte[] zip64ExtraHeader = { 0x01,  0x00,  0x10,  0x00};
+						olmFile.Write(zip64ExtraHeader, 0, 4);
 						byte[] arrArchiveLen = new byte[4];
 						arrArchiveLen[3] = (byte)((archiveLen >> 24) & 0xFF);
 						arrArchiveLen[2] = (byte)((archiveLen >> 16) & 0xFF);
 						arrArchiveLen[1] = (byte)((archiveLen >> 8) & 0xFF);
 						arrArchiveLen[0] = (byte)(archiveLen & 0xFF);
-						DestinationFile2.Write(arrArchiveLen, 0, 4);
-						byte[] uncompressedLen = { 0, 0, 0, 0 };
-						DestinationFile2.Write(uncompressedLen, 0, 4);
-						DestinationFile2.Write(arrArchiveLen, 0, 4);
-						DestinationFile2.Write(uncompressedLen, 0, 4);
+						olmFile.Write(arrArchiveLen, 0, 4);
+						byte[] sizeHighBytes = { 0, 0, 0, 0 };
+						olmFile.Write(sizeHighBytes, 0, 4);
+						olmFile.Write(arrArchiveLen, 0, 4);
+						olmFile.Write(sizeHighBytes, 0, 4);
 						if (fileInfo.Attributes != FileAttributes.Directory)
 						{
 							byte[] content1 = File.ReadAllBytes(fileName);
-							DestinationFile2.Write(content1, 0, content1.Length);
+							olmFile.Write(content1, 0, content1.Length);
 						}
 					}
 					catch(Exception ex)
@@ -495,9 +482,9 @@ namespace MacMBoxExport
 					}
 				}
 				//how much data written
-				long position1 = DestinationFile2.Position;
+				long centralDirectoryStart = olmFile.Position;
 				//central directory header
-				byte[] endMarkerHeaderBata = { 0x50, 0x4B, 0x01, 0x02, 0x2D, 0x00, 0x0A, 0x00, 0x00, 0x08, 0x00, 0x00 };
+				byte[] centralHeader = { 0x50, 0x4B, 0x01, 0x02, 0x2D, 0x00, 0x0A, 0x00, 0x00, 0x08, 0x00, 0x00 };
 				int positionCntr = 0;
 				numberEntries = 0;
 				foreach (string fileName in fileEntries)
@@ -512,18 +499,17 @@ namespace MacMBoxExport
 						}
 						numberEntries++;
 						
-						DestinationFile2.Write(endMarkerHeaderBata, 0, 12);
+						olmFile.Write(centralHeader, 0, 12);
 						try
 						{
-							byte[] archiveTempHeaderBata3 = { 0x23, 0x3E, 0xA7, 0x4C};
-							DestinationFile2.Write(archiveTempHeaderBata3, 0, 4);
+							byte[] dosTimeAndDate = { 0x23, 0x3E, 0xA7, 0x4C};
+							olmFile.Write(dosTimeAndDate, 0, 4);
 						}
 						catch(Exception ex)
 						{
 							var strLogText = string.Format( "{0} exception caught", ex);
 							Log.WriteErrorLog (" " + strLogText + " COF04");
 						}
-						string uploadfile1 = string.Empty;
 						int archiveLen = 0;
 						try
 						{
@@ -536,14 +522,13 @@ namespace MacMBoxExport
 								arrCrcData[2] = (byte)((crc >> 16) & 0xFF);
 								arrCrcData[1] = (byte)((crc >> 8) & 0xFF);
 								arrCrcData[0] = (byte)(crc & 0xFF);
-								DestinationFile2.Write(arrCrcData, 0, 4);
+								olmFile.Write(arrCrcData, 0, 4);
 								archiveLen = content.Length;
-								uploadfile1 = Encoding.UTF8.GetString(content);
 							}
 							else
 							{
 								byte[] arrCrcData = new byte[4];
-								DestinationFile2.Write(arrCrcData, 0, 4);
+								olmFile.Write(arrCrcData, 0, 4);
 							}
 						}
 						catch(Exception ex)
@@ -551,35 +536,34 @@ namespace MacMBoxExport
 							var strLogText = string.Format( "{0} exception caught", ex);
 							Log.WriteErrorLog (" " + strLogText + " COF05");
 						}
-						byte[] archiveTempHeaderBata4 = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF};
-						DestinationFile2.Write(archiveTempHeaderBata4, 0, 8);
-						string shortFileName = localFilename;
+						byte[] zip64SizeMarkers = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF};
+						olmFile.Write(zip64SizeMarkers, 0, 8);
 						// write header filename length
-						short sNum = (short)Encoding.UTF8.GetByteCount(shortFileName);
-						byte lowByte = (byte)sNum;
-						DestinationFile2.WriteByte(lowByte);
-						byte highByte = (byte)(sNum >> 8);
-						DestinationFile2.WriteByte(highByte);
-						byte[] centralDirectoryHead = { 0x1C,  0x00};
-						DestinationFile2.Write(centralDirectoryHead, 0, 2);
-						byte[] arrArchiveLen = new byte[8];
-						DestinationFile2.Write(arrArchiveLen, 0, 8);
-						byte[] archiveTempHeaderBata6 = { 0xED, 0x41, 0xFF,  0xFF,  0xFF,  0xFF};
-						DestinationFile2.Write(archiveTempHeaderBata6, 0, 6);
-						byte[] arrlocalFilename = Encoding.UTF8.GetBytes(shortFileName);
-						DestinationFile2.Write(arrlocalFilename, 0, arrlocalFilename.Length);
-						byte[] arrHeadBata3 = { 0x01,  0x00,  0x18,  0x00 };
-						DestinationFile2.Write(arrHeadBata3, 0, 4);
-						byte[] arrArchiveLen1 = new byte[4];
-						arrArchiveLen1[3] = (byte)((archiveLen >> 24) & 0xFF);
-						arrArchiveLen1[2] = (byte)((archiveLen >> 16) & 0xFF);
-						arrArchiveLen1[1] = (byte)((archiveLen >> 8) & 0xFF);
-						arrArchiveLen1[0] = (byte)(archiveLen & 0xFF);
-						byte[] arrData = { 0,  0,  0,  0};
-						DestinationFile2.Write(arrArchiveLen1, 0, 4);
-						DestinationFile2.Write(arrData, 0, 4);
-						DestinationFile2.Write(arrArchiveLen1, 0, 4);
-						DestinationFile2.Write(arrData, 0, 4);
+						short nameLength = (short)Encoding.UTF8.GetByteCount(localFilename);
+						byte lowByte = (byte)nameLength;
+						olmFile.WriteByte(lowByte);
+						byte highByte = (byte)(nameLength >> 8);
+						olmFile.WriteByte(highByte);
+						byte[] extraFieldLength = { 0x1C,  0x00};
+						olmFile.Write(extraFieldLength, 0, 2);
+						byte[] commentDiskAndAttributes = new byte[8];
+						olmFile.Write(commentDiskAndAttributes, 0, 8);
+						byte[] modeAndZip64Offset = { 0xED, 0x41, 0xFF,  0xFF,  0xFF,  0xFF};
+						olmFile.Write(modeAndZip64Offset, 0, 6);
+						byte[] arrlocalFilename = Encoding.UTF8.GetBytes(localFilename);
+						olmFile.Write(arrlocalFilename, 0, arrlocalFilename.Length);
+						byte[] zip64ExtraHeader = { 0x01,  0x00,  0x18,  0x00 };
+						olmFile.Write(zip64ExtraHeader, 0, 4);
+						byte[] arrArchiveLen = new byte[4];
+						arrArchiveLen[3] = (byte)((archiveLen >> 24) & 0xFF);
+						arrArchiveLen[2] = (byte)((archiveLen >> 16) & 0xFF);
+						arrArchiveLen[1] = (byte)((archiveLen >> 8) & 0xFF);
+						arrArchiveLen[0] = (byte)(archiveLen & 0xFF);
+						byte[] sizeHighBytes = { 0,  0,  0,  0};
+						olmFile.Write(arrArchiveLen, 0, 4);
+						olmFile.Write(sizeHighBytes, 0, 4);
+						olmFile.Write(arrArchiveLen, 0, 4);
+						olmFile.Write(sizeHighBytes, 0, 4);
 						byte[] filePosition = new byte[8];
 						filePosition[7] = (byte)((arrayOffsetsOfEntries[positionCntr] >> 56) & 0xFF);
 						filePosition[6] = (byte)((arrayOffsetsOfEntries[positionCntr] >> 48) & 0xFF);
@@ -589,7 +573,7 @@ namespace MacMBoxExport
 						filePosition[2] = (byte)((arrayOffsetsOfEntries[positionCntr] >> 16) & 0xFF);
 						filePosition[1] = (byte)((arrayOffsetsOfEntries[positionCntr] >> 8) & 0xFF);
 						filePosition[0] = (byte)(arrayOffsetsOfEntries[positionCntr] & 0xFF);
-						DestinationFile2.Write(filePosition, 0, 8);
+						olmFile.Write(filePosition, 0, 8);
 						positionCntr++;
 					}
 					catch(Exception ex)
@@ -598,90 +582,90 @@ namespace MacMBoxExport
 						Log.WriteErrorLog (" " + strLogText + " COF06");
 					}
 				}
-				long position2 = DestinationFile2.Position;
+				long centralDirectoryEnd = olmFile.Position;
 				//ending table info for archive directory
 				byte[] tableHeader = { 0x50, 0x4B, 0x06, 0x06, 0x2C, 0x00, 0x00, 0x00,  0x00,  0x00,  0x00,  0x00,  0x2D,  0x00,  0x0A,  0x00 };
 				try
 				{
-					DestinationFile2.Write(tableHeader, 0, tableHeader.Length);
+					olmFile.Write(tableHeader, 0, tableHeader.Length);
 				}
 				catch(Exception ex)
 				{
 					var strLogText = string.Format( "{0} exception caught", ex);
 					Log.WriteErrorLog (" " + strLogText + " COF07");
 				}
-				byte[] archiveTempHeaderBata7 = { 0, 0, 0, 0, 0, 0, 0, 0};
-				DestinationFile2.Write(archiveTempHeaderBata7, 0, 8);
+				byte[] zeroBytes = { 0, 0, 0, 0, 0, 0, 0, 0};
+				olmFile.Write(zeroBytes, 0, 8);
 				//num records
-				byte[] numentries1 = new byte[4];
-				numentries1[3] = (byte)((arrayOffsetsOfEntries.Count >> 24) & 0xFF);
-				numentries1[2] = (byte)((arrayOffsetsOfEntries.Count >> 16) & 0xFF);
-				numentries1[1] = (byte)((arrayOffsetsOfEntries.Count >> 8) & 0xFF);
-				numentries1[0] = (byte)(arrayOffsetsOfEntries.Count & 0xFF);
-				DestinationFile2.Write(numentries1, 0, 4);
-				DestinationFile2.Write(archiveTempHeaderBata7, 0, 4);
-				DestinationFile2.Write(numentries1, 0, 4);
-				DestinationFile2.Write(archiveTempHeaderBata7, 0, 4);
+				byte[] entryCount = new byte[4];
+				entryCount[3] = (byte)((arrayOffsetsOfEntries.Count >> 24) & 0xFF);
+				entryCount[2] = (byte)((arrayOffsetsOfEntries.Count >> 16) & 0xFF);
+				entryCount[1] = (byte)((arrayOffsetsOfEntries.Count >> 8) & 0xFF);
+				entryCount[0] = (byte)(arrayOffsetsOfEntries.Count & 0xFF);
+				olmFile.Write(entryCount, 0, 4);
+				olmFile.Write(zeroBytes, 0, 4);
+				olmFile.Write(entryCount, 0, 4);
+				olmFile.Write(zeroBytes, 0, 4);
 				//size of archive directory
-				byte[] numentries2 = new byte[8];
-				numentries2[7] = (byte)(((position2 - position1) >> 56) & 0xFF);
-				numentries2[6] = (byte)(((position2 - position1) >> 48) & 0xFF);
-				numentries2[5] = (byte)(((position2 - position1) >> 40) & 0xFF);
-				numentries2[4] = (byte)(((position2 - position1) >> 32) & 0xFF);
-				numentries2[3] = (byte)(((position2 - position1) >> 24) & 0xFF);
-				numentries2[2] = (byte)(((position2 - position1) >> 16) & 0xFF);
-				numentries2[1] = (byte)(((position2 - position1) >> 8) & 0xFF);
-				numentries2[0] = (byte)((position2 - position1) & 0xFF);
-				DestinationFile2.Write(numentries2, 0, 8);
-				byte[] numentries3 = new byte[8];
-				numentries3[7] = (byte)((position1 >> 56) & 0xFF);
-				numentries3[6] = (byte)((position1 >> 48) & 0xFF);
-				numentries3[5] = (byte)((position1 >> 40) & 0xFF);
-				numentries3[4] = (byte)((position1 >> 32) & 0xFF);
-				numentries3[3] = (byte)((position1 >> 24) & 0xFF);
-				numentries3[2] = (byte)((position1 >> 16) & 0xFF);
-				numentries3[1] = (byte)((position1 >> 8) & 0xFF);
-				numentries3[0] = (byte)(position1 & 0xFF);
-				DestinationFile2.Write(numentries3, 0, 8);
+				byte[] directorySize = new byte[8];
+				directorySize[7] = (byte)(((centralDirectoryEnd - centralDirectoryStart) >> 56) & 0xFF);
+				directorySize[6] = (byte)(((centralDirectoryEnd - centralDirectoryStart) >> 48) & 0xFF);
+				directorySize[5] = (byte)(((centralDirectoryEnd - centralDirectoryStart) >> 40) & 0xFF);
+				directorySize[4] = (byte)(((centralDirectoryEnd - centralDirectoryStart) >> 32) & 0xFF);
+				directorySize[3] = (byte)(((centralDirectoryEnd - centralDirectoryStart) >> 24) & 0xFF);
+				directorySize[2] = (byte)(((centralDirectoryEnd - centralDirectoryStart) >> 16) & 0xFF);
+				directorySize[1] = (byte)(((centralDirectoryEnd - centralDirectoryStart) >> 8) & 0xFF);
+				directorySize[0] = (byte)((centralDirectoryEnd - centralDirectoryStart) & 0xFF);
+				olmFile.Write(directorySize, 0, 8);
+				byte[] offsetBytes = new byte[8];
+				offsetBytes[7] = (byte)((centralDirectoryStart >> 56) & 0xFF);
+				offsetBytes[6] = (byte)((centralDirectoryStart >> 48) & 0xFF);
+				offsetBytes[5] = (byte)((centralDirectoryStart >> 40) & 0xFF);
+				offsetBytes[4] = (byte)((centralDirectoryStart >> 32) & 0xFF);
+				offsetBytes[3] = (byte)((centralDirectoryStart >> 24) & 0xFF);
+				offsetBytes[2] = (byte)((centralDirectoryStart >> 16) & 0xFF);
+				offsetBytes[1] = (byte)((centralDirectoryStart >> 8) & 0xFF);
+				offsetBytes[0] = (byte)(centralDirectoryStart & 0xFF);
+				olmFile.Write(offsetBytes, 0, 8);
 				//end marker header archive details
 
-				byte[] archEnd = { 0x50, 0x4B, 0x06, 0x07 };
+				byte[] zip64LocatorSignature = { 0x50, 0x4B, 0x06, 0x07 };
 				try
 				{
-					DestinationFile2.Write(archEnd, 0, archEnd.Length);
+					olmFile.Write(zip64LocatorSignature, 0, zip64LocatorSignature.Length);
 				}
 				catch(Exception ex)
 				{
 					var strLogText = string.Format( "{0} exception caught", ex);
 					Log.WriteErrorLog (" " + strLogText + " COF08");
 				}
-				DestinationFile2.Write(archiveTempHeaderBata7, 0, 4);
-				numentries3[7] = (byte)((position2 >> 56) & 0xFF);
-				numentries3[6] = (byte)((position2 >> 48) & 0xFF);
-				numentries3[5] = (byte)((position2 >> 40) & 0xFF);
-				numentries3[4] = (byte)((position2 >> 32) & 0xFF);
-				numentries3[3] = (byte)((position2 >> 24) & 0xFF);
-				numentries3[2] = (byte)((position2 >> 16) & 0xFF);
-				numentries3[1] = (byte)((position2 >> 8) & 0xFF);
-				numentries3[0] = (byte)(position2 & 0xFF);
-				DestinationFile2.Write(numentries3, 0, 8);
-				DestinationFile2.WriteByte(0x01);
-				DestinationFile2.Write(archiveTempHeaderBata7, 0, 3);
+				olmFile.Write(zeroBytes, 0, 4);
+				offsetBytes[7] = (byte)((centralDirectoryEnd >> 56) & 0xFF);
+				offsetBytes[6] = (byte)((centralDirectoryEnd >> 48) & 0xFF);
+				offsetBytes[5] = (byte)((centralDirectoryEnd >> 40) & 0xFF);
+				offsetBytes[4] = (byte)((centralDirectoryEnd >> 32) & 0xFF);
+				offsetBytes[3] = (byte)((centralDirectoryEnd >> 24) & 0xFF);
+				offsetBytes[2] = (byte)((centralDirectoryEnd >> 16) & 0xFF);
+				offsetBytes[1] = (byte)((centralDirectoryEnd >> 8) & 0xFF);
+				offsetBytes[0] = (byte)(centralDirectoryEnd & 0xFF);
+				olmFile.Write(offsetBytes, 0, 8);
+				olmFile.WriteByte(0x01);
+				olmFile.Write(zeroBytes, 0, 3);
 				//end archive marker
-				byte[] archEnd1 = { 0x50, 0x4B, 0x05, 0x06 };
+				byte[] endSignature = { 0x50, 0x4B, 0x05, 0x06 };
 				try
 				{
-					DestinationFile2.Write(archEnd1, 0, archEnd1.Length);
+					olmFile.Write(endSignature, 0, endSignature.Length);
 				}
 				catch(Exception ex)
 				{
 					var strLogText = string.Format( "{0} exception caught", ex);
 					Log.WriteErrorLog (" " + strLogText + " COF09");
 				}
-				byte[] archEnd3 = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x00, 0x00};
+				byte[] endRecordMarkers = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x00, 0x00};
 				try
 				{
-					DestinationFile2.Write(archEnd3, 0, archEnd3.Length);
+					olmFile.Write(endRecordMarkers, 0, endRecordMarkers.Length);
 				}
 				catch(Exception ex)
 				{
@@ -689,7 +673,7 @@ namespace MacMBoxExport
 					Log.WriteErrorLog (" " + strLogText + " COF010");
 				}
 				//end file creation
-				DestinationFile2.Close ();
+				olmFile.Close ();
 			}
 			catch(Exception ex)
 			{
