@@ -232,14 +232,12 @@ namespace MacMBoxExport
                     if (DateRangeFilterFlag)
                     {
                         i_TotalEnabled++;
-                        DateTime datetime1 = new DateTime(filterStartDate.Year, filterStartDate.Month, filterStartDate.Day);
-                        DateTime datetime1Mm = new DateTime(dt_TimeMailMessage.Year, dt_TimeMailMessage.Month, dt_TimeMailMessage.Day);
-                        int val1 = DateTime.Compare(datetime1Mm, datetime1);
-                        if (val1 >= 0)
+                        DateTime startDay = new DateTime(filterStartDate.Year, filterStartDate.Month, filterStartDate.Day);
+                        DateTime messageDay = new DateTime(dt_TimeMailMessage.Year, dt_TimeMailMessage.Month, dt_TimeMailMessage.Day);
+                        if (DateTime.Compare(messageDay, startDay) >= 0)
                         {
-                            DateTime datetime2 = new DateTime(filterEndDate.Year, filterEndDate.Month, filterEndDate.Day);
-                            int val2 = DateTime.Compare(datetime1Mm, datetime2);
-                            if (val2 < 0)
+                            DateTime endDay = new DateTime(filterEndDate.Year, filterEndDate.Month, filterEndDate.Day);
+                            if (DateTime.Compare(messageDay, endDay) < 0)
                             {
                                 i_TotalSatisfied++;
                             }
@@ -279,7 +277,7 @@ namespace MacMBoxExport
             string ret_string = string.Empty;
             try
             {
-                char ch_ForApostroph = '"';
+                char ch_ForQuote = '"';
                 char ch_ForComma = ',';
                 // Each field has its own try, so a failure writes an empty quoted field and later
                 // columns keep their positions.
@@ -288,19 +286,19 @@ namespace MacMBoxExport
                     DateTime dTime = mapiMessageObj.DeliveryTime;
                     // DateTime.ToString uses the current culture, so this column's format follows
                     // the user's locale.
-                    ret_string = ret_string + ch_ForApostroph + dTime.ToString() + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + dTime.ToString() + ch_ForQuote + ch_ForComma;
                 }
                 catch
                 {
-                    ret_string = ret_string + ch_ForApostroph + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + ch_ForQuote + ch_ForComma;
                 }
                 try
                 {
-                    ret_string = ret_string + ch_ForApostroph + mapiMessageObj.Subject.Replace("\"", "") + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + mapiMessageObj.Subject.Replace("\"", "") + ch_ForQuote + ch_ForComma;
                 }
                 catch
                 {
-                    ret_string = ret_string + ch_ForApostroph + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + ch_ForQuote + ch_ForComma;
                 }
                 try
                 {
@@ -314,11 +312,11 @@ namespace MacMBoxExport
                     {
                         str_BodyCSV = str_BodyCSV.Remove(32500);
                     }
-                    ret_string = ret_string + ch_ForApostroph + str_BodyCSV + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + str_BodyCSV + ch_ForQuote + ch_ForComma;
                 }
                 catch
                 {
-                    ret_string = ret_string + ch_ForApostroph + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + ch_ForQuote + ch_ForComma;
                 }
                 try
                 {
@@ -327,33 +325,33 @@ namespace MacMBoxExport
                     // In the address fields, quotes are dropped and commas become semicolons
                     // before quoting.
                     str_FROMCSV = str_FROMCSV.Replace(",", ";");
-                    ret_string = ret_string + ch_ForApostroph + str_FROMCSV + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + str_FROMCSV + ch_ForQuote + ch_ForComma;
                 }
                 catch
                 {
-                    ret_string = ret_string + ch_ForApostroph + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + ch_ForQuote + ch_ForComma;
                 }
                 try
                 {
                     string str_ToCSV = mapiMessageObj.DisplayTo;
                     str_ToCSV = str_ToCSV.Replace("\"", "");
                     str_ToCSV = str_ToCSV.Replace(",", ";");
-                    ret_string = ret_string + ch_ForApostroph + str_ToCSV + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + str_ToCSV + ch_ForQuote + ch_ForComma;
                 }
                 catch
                 {
-                    ret_string = ret_string + ch_ForApostroph + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + ch_ForQuote + ch_ForComma;
                 }
                 try
                 {
                     string str_CCCSV = mapiMessageObj.DisplayCc;
                     str_CCCSV = str_CCCSV.Replace("\"", "");
                     str_CCCSV = str_CCCSV.Replace(",", ";");
-                    ret_string = ret_string + ch_ForApostroph + str_CCCSV + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + str_CCCSV + ch_ForQuote + ch_ForComma;
                 }
                 catch
                 {
-                    ret_string = ret_string + ch_ForApostroph + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + ch_ForQuote + ch_ForComma;
                 }
                 string strNamesFromAttachments = string.Empty;
                 string str_TempNameCSV = string.Empty;
@@ -411,13 +409,13 @@ namespace MacMBoxExport
                             }
                         }
                     }
-                    ret_string = ret_string + ch_ForApostroph + strNamesFromAttachments + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + strNamesFromAttachments + ch_ForQuote + ch_ForComma;
                 }
                 catch (Exception myEx)
                 {
                     // If enumeration throws partway, this column is written empty, but any names
                     // gathered so far still trigger the folder-path column below.
-                    ret_string = ret_string + ch_ForApostroph + ch_ForApostroph + ch_ForComma;
+                    ret_string = ret_string + ch_ForQuote + ch_ForQuote + ch_ForComma;
                     string str_ErrorMessage1 = string.Format("{0} exception caught", myEx);
                     Log.WriteErrorLog(" " + str_ErrorMessage1 + " in ThreadRunFunc61 func");
                 }
@@ -426,7 +424,7 @@ namespace MacMBoxExport
                     // Rows with attachments get one more column than rows without.
                     if (strNamesFromAttachments.Length > 0)
                     {
-                        ret_string = ret_string + ch_ForApostroph + strFolderPath + ch_ForApostroph + ch_ForComma;
+                        ret_string = ret_string + ch_ForQuote + strFolderPath + ch_ForQuote + ch_ForComma;
                     }
                 }
                 catch (Exception myEx)
@@ -780,16 +778,14 @@ namespace MacMBoxExport
             }
         }
 
-        public void test1()
+        public void SavePagesToPSTFolders()
         {
             for (int i = 0; i < pagesListArr.Count; i++)
             {
                 // subpageList and folderIndex are declared inside the loop, so each queued
                 // delegate captures its own copy. Moving them out of the loop would make every
                 // work item read the last iteration's values.
-                List<ImapPageInfo> subpageList = new List<ImapPageInfo>();
-
-                subpageList = pagesListArr[i];
+                List<ImapPageInfo> subpageList = pagesListArr[i];
                 int folderIndex = i;
 
                 try
@@ -807,12 +803,12 @@ namespace MacMBoxExport
                                 {
                                     UpdateExportStatus();
                                 });
-                                MailMessage sub_MAILMESSAGE2 = null;
+                                MailMessage fetchedMessage = null;
                                 try
                                 {
                                     try
                                     {
-                                        sub_MAILMESSAGE2 = imapClient.FetchMessage(subinfo.UniqueId);
+                                        fetchedMessage = imapClient.FetchMessage(subinfo.UniqueId);
                                     }
                                     catch (Exception myEx)
                                     {
@@ -821,10 +817,9 @@ namespace MacMBoxExport
                                     }
                                     // A failed fetch leaves the message null. It counts as one
                                     // failure, and the loop moves on without converting.
-                                    if (sub_MAILMESSAGE2 == null)
+                                    if (fetchedMessage == null)
                                     {
-                                        int val1 = FailedEMailsPerFolderCountList[folderIndex];
-                                        FailedEMailsPerFolderCountList[folderIndex] = val1+1;
+                                        FailedEMailsPerFolderCountList[folderIndex]++;
                                         continue;
                                     }
                                     try
@@ -832,17 +827,17 @@ namespace MacMBoxExport
                                         // The body encoding is set to UTF-8 before the Unicode
                                         // MAPI conversion; if this fails, it is logged and the
                                         // conversion still goes ahead.
-                                        sub_MAILMESSAGE2.BodyEncoding = Encoding.UTF8;
+                                        fetchedMessage.BodyEncoding = Encoding.UTF8;
                                     }
                                     catch (Exception myEx)
                                     {
                                         string strErrorMessage = string.Format("{0} exception caught", myEx);
                                         Log.WriteErrorLog(" " + strErrorMessage + " in VC.0002");
                                     }
-                                    MapiMessage newMapiMesg1 = null;
+                                    MapiMessage mapiMessage = null;
                                     try
                                     {
-                                        newMapiMesg1 = MapiMessage.FromMailMessage(sub_MAILMESSAGE2, MapiConversionOptions.UnicodeFormat);
+                                        mapiMessage = MapiMessage.FromMailMessage(fetchedMessage, MapiConversionOptions.UnicodeFormat);
                                     }
                                     catch (Exception myEx)
                                     {
@@ -851,10 +846,9 @@ namespace MacMBoxExport
                                     }
                                     // A null MapiMessage likewise counts one failure, and nothing
                                     // is added to the folder.
-                                    if (newMapiMesg1 == null)
+                                    if (mapiMessage == null)
                                     {
-                                        int val1 = FailedEMailsPerFolderCountList[folderIndex];
-                                        FailedEMailsPerFolderCountList[folderIndex] = val1+1;
+                                        FailedEMailsPerFolderCountList[folderIndex]++;
                                         continue;
                                     }
                                     try
@@ -863,16 +857,14 @@ namespace MacMBoxExport
                                         // per-folder count lists are indexed together. They must
                                         // share the same order and hold at least
                                         // pagesListArr.Count entries.
-                                        inputListFinPSTFolderInfo[folderIndex].AddMessage(newMapiMesg1);
-                                        int val2 = ConvertedEMailsPerFolderCountList[folderIndex];
-                                        ConvertedEMailsPerFolderCountList[folderIndex] = val2+1;
+                                        inputListFinPSTFolderInfo[folderIndex].AddMessage(mapiMessage);
+                                        ConvertedEMailsPerFolderCountList[folderIndex]++;
                                     }
                                     catch (Exception myEx)
                                     {
                                         string strErrorMessage = string.Format("{0} exception caught", myEx);
                                         Log.WriteErrorLog(" " + strErrorMessage + " in VC.0005");
-                                        int val1 = FailedEMailsPerFolderCountList[folderIndex];
-                                        FailedEMailsPerFolderCountList[folderIndex] = val1+1;
+                                        FailedEMailsPerFolderCountList[folderIndex]++;
                                     }
                                 }
                                 catch (Exception myEx)
@@ -914,20 +906,20 @@ namespace MacMBoxExport
             try
             {
                 string AlertMessage = "Some problem encountered while saving the message, Try Again?";
-                NSAlert connectionAlert1 = new NSAlert()
+                NSAlert appendAlert = new NSAlert()
                 {
                     AlertStyle = NSAlertStyle.Warning,
                     Icon = NSImage.ImageNamed(NSImageName.StopProgressTemplate),
                     InformativeText = AlertMessage,
                     MessageText = "Message Saving failed"
                 };
-                connectionAlert1.AddButton("Abort");
-                connectionAlert1.AddButton("Retry");
-                connectionAlert1.AddButton("Ignore");
+                appendAlert.AddButton("Abort");
+                appendAlert.AddButton("Retry");
+                appendAlert.AddButton("Ignore");
 
                 // AppKit numbers alert buttons from 1000 in the order they were added: Abort is
                 // 1000, Retry 1001, Ignore 1002.
-                nint nresp = connectionAlert1.RunModal();
+                nint nresp = appendAlert.RunModal();
 
                 if (nresp == 1000)
                 {
