@@ -28,10 +28,9 @@ namespace MacMBoxExport
         {
             try
             {
-                int nPort = 993;
                 // Int32.Parse throws on null or non-numeric text. Either case reaches the outer
                 // catch, which shows IMAPAlert and returns 1 before any host is tried.
-                nPort = Int32.Parse(Tab1SourcePort);
+                int nPort = Int32.Parse(Tab1SourcePort);
                 if (selectedSource == "Amazon Workmail")
                 {
                     try

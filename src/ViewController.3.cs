@@ -42,11 +42,9 @@ namespace MacMBoxExport
 
             try
             {
-                int portNumber = 993;
-                // The default of 993 is replaced whenever Parse succeeds. A non-numeric or
-                // out-of-range port throws here and ends in the outer catch, which shows the
-                // generic alert.
-                portNumber = Int32.Parse(Tab1SourcePort);
+                // A non-numeric or out-of-range port throws here and ends in the outer catch, which
+                // shows the generic alert.
+                int portNumber = Int32.Parse(Tab1SourcePort);
                 // The source names are compared exactly and case-sensitively. Any source no branch
                 // matches falls to the single-attempt default at the end.
                 if (selectedSource == "Amazon Workmail")

@@ -835,10 +835,9 @@ namespace MacMBoxExport
         {
             try
             {
-                int port = 993;
-                // The 993 default is always overwritten. A non-numeric port throws here, and the
-                // outer catch reports it with the generic alert.
-                port = int.Parse(IMAPPortDest);
+                // A non-numeric port throws here, and the outer catch reports it with the generic
+                // alert.
+                int port = int.Parse(IMAPPortDest);
                 try
                 {
 

@@ -932,13 +932,12 @@ namespace MacMBoxExport
                     // The old client is disposed before the new one is built. If building the new
                     // one throws, the flag keeps whatever value it had before.
                     imapClientDest.Dispose();
-                    int port1 = 993;
-                    // The 993 default is always replaced. int.Parse throws on a non-numeric port,
-                    // which lands in the outer catch and sets the flag to 0.
-                    port1 = int.Parse(IMAPPortDest);
+                    // int.Parse throws on a non-numeric port, which lands in the outer catch and sets
+                    // the flag to 0.
+                    int port = int.Parse(IMAPPortDest);
                     try
                     {
-                        imapClientDest = new ImapClient(IMAPHostDest, port1, IMAPEmailDest, IMAPPassDest);
+                        imapClientDest = new ImapClient(IMAPHostDest, port, IMAPEmailDest, IMAPPassDest);
                         imapClientDest.Timeout = 40000;
                         imapClientDest.SecurityOptions = Aspose.Email.Clients.SecurityOptions.Auto;
                         // Flag 0 is set here only once the new client has been constructed and

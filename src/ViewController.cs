@@ -23,11 +23,10 @@ namespace MacMBoxExport
         {
             try
             {
-                int sourcePort = 993;
                 // Tab1SourcePort must hold a decimal integer that fits in an int. Null, empty,
                 // non-numeric or out-of-range text makes int.Parse throw, and the outer catch then
                 // returns 1 before any host is tried.
-                sourcePort = int.Parse(Tab1SourcePort);
+                int sourcePort = int.Parse(Tab1SourcePort);
 
                 bool tryNextOne = false;
                 // The final else branch connects with this instance because it creates none of its
@@ -635,10 +634,9 @@ namespace MacMBoxExport
         {
             try
             {
-                int sourcePort = 993;
                 // As in the other overload, a port that int.Parse cannot read sends control
                 // straight to the outer catch, which returns 1 without trying any host.
-                sourcePort = int.Parse(Tab1SourcePort);
+                int sourcePort = int.Parse(Tab1SourcePort);
                 bool tryNextOne = false;
                 if (selectedSource == "Amazon Workmail")
                 {
