@@ -559,8 +559,8 @@ namespace MacMBoxExport
                     }
 
 
-                    String c1 = imapClientObj.AccessToken;
-                    String c2 = imapClientObj.CurrentConnection;
+                    String accessToken = imapClientObj.AccessToken;
+                    String connection = imapClientObj.CurrentConnection;
 
 
 
@@ -662,8 +662,8 @@ namespace MacMBoxExport
 
 
             // Item(1) is the second tab, since tab indexes start at 0.
-            var NConnection = TabView.Item(1);
-            TabView.Select(NConnection);
+            var secondTab = TabView.Item(1);
+            TabView.Select(secondTab);
 
         }
 
@@ -676,8 +676,8 @@ namespace MacMBoxExport
 
             StartEmailBackupClick(this);
 
-            var NConnection = TabView.Item(1);
-            TabView.Select(NConnection);
+            var secondTab = TabView.Item(1);
+            TabView.Select(secondTab);
         }
 
         /// <summary>
@@ -694,8 +694,8 @@ namespace MacMBoxExport
 
             HideTab2TreeStatusUI();
 
-            var NConnection = TabView.Item(1);
-            TabView.Select(NConnection);
+            var secondTab = TabView.Item(1);
+            TabView.Select(secondTab);
         }
 
         /// <summary>
@@ -853,7 +853,7 @@ namespace MacMBoxExport
                 //  ----- Post-thread UI updates --------
                 BeginInvokeOnMainThread(() =>
                 {
-                    Tab2UIStatusUpdatePostOLMScan();
+                    Tab2UIStatusUpdatePostFolderScan();
                 });
 
             }
@@ -867,7 +867,7 @@ namespace MacMBoxExport
 
                 BeginInvokeOnMainThread(() =>
                 {
-                    Tab2UIStatusUpdatePostOLMScan();
+                    Tab2UIStatusUpdatePostFolderScan();
                 });
 
 

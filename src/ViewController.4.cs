@@ -668,7 +668,7 @@ namespace MacMBoxExport
         /// the start buttons on both tabs are enabled, so the folders scanned so far can still be
         /// processed.
         /// </summary>
-        public void Tab2UIStatusUpdatePostOLMScan()
+        public void Tab2UIStatusUpdatePostFolderScan()
         {
             try
             {
@@ -780,7 +780,6 @@ namespace MacMBoxExport
             try
             {
                 int found = 0;
-                found = 0;
                 node = searchFolder(node, folder, ref found);
                 if (node == null)
                     found = 0;
@@ -819,11 +818,11 @@ namespace MacMBoxExport
                 {
                     foreach (Node n in node.leaf)
                     {
-                        Node n2 = searchFolder(n, folder, ref found);
+                        Node foundNode = searchFolder(n, folder, ref found);
                         // found is shared by reference across the whole recursion, so a match deep
                         // in one branch ends the loops at every level above it.
                         if (found == 1)
-                            return n2;
+                            return foundNode;
                     }
                 }
                 return null;
@@ -1056,11 +1055,11 @@ namespace MacMBoxExport
                 // user.
                 if (returnValue == 1000)
                 {
-                    String path2 = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
-                    path2 = path2 + "/TalsaTix" + "/" + Constants.PRODUCTNAMEDIR + "/" + "SavingLog.txt";
+                    String logPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
+                    logPath = logPath + "/TalsaTix" + "/" + Constants.PRODUCTNAMEDIR + "/" + "SavingLog.txt";
                     try
                     {
-                        Process.Start(new ProcessStartInfo(path2) { UseShellExecute = true });
+                        Process.Start(new ProcessStartInfo(logPath) { UseShellExecute = true });
                     }
                     catch (Exception e)
                     {

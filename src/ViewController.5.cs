@@ -15,9 +15,6 @@ using Aspose.Email.Mapi;
 using Aspose.Email;
 using Aspose.Email.Storage.Mbox;
 using Aspose.Email.Storage.Pst;
-using Message=Aspose.Email.Mapi.MapiMessage;
-using adr=Aspose.Email.Mime;
-using System.Reflection.Emit;
 
 namespace MacMBoxExport
 {
@@ -58,7 +55,7 @@ namespace MacMBoxExport
                 StopButton.Title = "Show Report";
 
                 Tab4ProgressBar.DoubleValue = 100;
-                NSAlert alertNoInter = new NSAlert()
+                NSAlert abortedAlert = new NSAlert()
                 {
                     InformativeText = "Email erasing is not complete due to some error.",
                     AlertStyle = NSAlertStyle.Informational,
@@ -66,9 +63,9 @@ namespace MacMBoxExport
                     MessageText = "Aborted"
 
                 };
-                alertNoInter.AddButton("Ok");
-                alertNoInter.AddButton("Cancel");
-                var returnValueNoInter = alertNoInter.RunModal();
+                abortedAlert.AddButton("Ok");
+                abortedAlert.AddButton("Cancel");
+                var abortedResponse = abortedAlert.RunModal();
 
                 // The trial notice appears whichever button was pressed, before the log is opened.
                 if (strProductType == "1")
@@ -83,7 +80,7 @@ namespace MacMBoxExport
                     ErrorAlert.RunModal();
                 }
                 // Only "Ok" (first button, 1000) opens the log file; "Cancel" skips it.
-                if (returnValueNoInter == 1000)
+                if (abortedResponse == 1000)
                 {
                     string LogDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
                     // The log is expected under the user's Desktop; opening it with Process.Start
