@@ -689,7 +689,7 @@ namespace MacMBoxExport
                 // The selected index is saved before the missing days are appended and is then
                 // selected again. Appending may throw if an item is already present, and the empty
                 // catch lets the next append still run.
-                int dval2 = (int)EDate.IndexOfSelectedItem;
+                int selectedDayIndex = (int)EDate.IndexOfSelectedItem;
 
                 try
                 {
@@ -712,7 +712,7 @@ namespace MacMBoxExport
 
                 // If the list had already been cut to 28 days, a later day could not have been
                 // selected, so the saved index still exists after the days are added back.
-                EDate.SelectItem(dval2);
+                EDate.SelectItem(selectedDayIndex);
             }
 		}
 
@@ -808,7 +808,7 @@ namespace MacMBoxExport
                         // For a month other than February in a leap year, only 30 and 31 are
                         // restored. Day 29 is assumed to be present already, because removals for
                         // any year happen only while February is selected.
-                        int dval2 = (int)EDate.IndexOfSelectedItem;
+                        int selectedDayIndex = (int)EDate.IndexOfSelectedItem;
                         try
                         {
                             EDate.AddItem("30");
@@ -827,7 +827,7 @@ namespace MacMBoxExport
                                 Log.WriteErrorLog(" " + strErr + " in EC06");
 
                         }
-                        EDate.SelectItem(dval2);
+                        EDate.SelectItem(selectedDayIndex);
 
                     }
                 }
@@ -876,7 +876,7 @@ namespace MacMBoxExport
                         // For any month but February in a common year, all three late days are
                         // appended and the earlier index is selected again, the same as in
                         // EMonthClick.
-                        int dval2 = (int)EDate.IndexOfSelectedItem;
+                        int selectedDayIndex = (int)EDate.IndexOfSelectedItem;
                         try
                         {
                             EDate.AddItem("29");
@@ -904,13 +904,12 @@ namespace MacMBoxExport
                                 Log.WriteErrorLog(" " + strErr + " in EC12");
 
                         }
-                        EDate.SelectItem(dval2);
+                        EDate.SelectItem(selectedDayIndex);
 
                     }
 
 
                 }
-                bool IsLeap = System.DateTime.IsLeapYear(intEYear);
             }
             catch (Exception ex)
             {

@@ -130,11 +130,11 @@ namespace MacMBoxExport
         [Action("SYearClick:")]
         private void SYearClick(NSObject sender)
         {
-            int val = Int32.Parse(SYear.SelectedItem.Title);
+            int year = Int32.Parse(SYear.SelectedItem.Title);
             // Gregorian leap-year rule: 2024 and 2000 are leap, 1900 and 2023 are not. Year titles
             // must parse as integers, or Int32.Parse throws out of this handler, since nothing
             // here catches it.
-            if ((val % 4 == 0) && (val % 100 != 0 || val % 400 == 0))
+            if ((year % 4 == 0) && (year % 100 != 0 || year % 400 == 0))
             {
 
                 if (SMonth.SelectedItem.Title == "Feb")
@@ -187,7 +187,7 @@ namespace MacMBoxExport
                     // day stays chosen. AddItem moves an existing item with the same title to the
                     // end, so adding 30 then 31 in ascending order leaves the list ascending
                     // whether or not those titles were already present.
-                    var num = SDate.IndexOfSelectedItem;
+                    var selectedDayIndex = SDate.IndexOfSelectedItem;
                     try
                     {
                         SDate.AddItem("30");
@@ -202,7 +202,7 @@ namespace MacMBoxExport
                     catch
                     {
                     }
-                    SDate.SelectItem(num);
+                    SDate.SelectItem(selectedDayIndex);
                 }
 
             }
@@ -241,7 +241,7 @@ namespace MacMBoxExport
                 else
                 {
                     // Same ascending-append rule as the leap-year branch, here with 29 as well.
-                    var num = SDate.IndexOfSelectedItem;
+                    var selectedDayIndex = SDate.IndexOfSelectedItem;
                     try
                     {
                         SDate.AddItem("29");
@@ -263,12 +263,10 @@ namespace MacMBoxExport
                     catch
                     {
                     }
-                    SDate.SelectItem(num);
+                    SDate.SelectItem(selectedDayIndex);
                 }
             }
 
-            bool isLeap = DateTime.IsLeapYear(val);
-            
         }
 
         /// <summary>
@@ -343,7 +341,7 @@ namespace MacMBoxExport
             else
             {
                 // The saved index restores the chosen day after 29 to 31 are appended.
-                var num = SDate.IndexOfSelectedItem;
+                var selectedDayIndex = SDate.IndexOfSelectedItem;
                 try
                 {
                     SDate.AddItem("29");
@@ -365,7 +363,7 @@ namespace MacMBoxExport
                 catch
                 {
                 }
-                SDate.SelectItem(num);
+                SDate.SelectItem(selectedDayIndex);
             }
         }
 
